@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LookAt : MonoBehaviour{
+    public Transform target;
+
+    void Start(){}
+
+    void Update(){
+        // The object is re-aimed every frame, so it keeps facing a moving target.
+        transform.LookAt(target);
+	}
+}
