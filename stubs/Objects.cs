@@ -1,0 +1,450 @@
+// Stand-in for Unity's object model: Object, GameObject, Component, Transform, Behaviour,
+// MonoBehaviour and the yield instructions. Written for this project from the game's calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		internal bool destroyed;
+		string _name = "";
+		public virtual string name { get { return _name; } set { _name = value; } }
+
+		static bool IsNull(Object o) { return o is null || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && destroyed); }
+		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+		public static void Destroy(Object o) { Destroy(o, 0f); }
+		public static void Destroy(Object o, float t)
+		{
+			if (IsNull(o)) return;
+			if (t > 0f) { Engine.Schedule(Time.time + t, () => Destroy(o)); return; }
+			if (o is GameObject go) go.DestroyTree();
+			else if (o is Component c) c.gameObject.RemoveComponent(c);
+			else o.destroyed = true;
+		}
+
+		public static void DontDestroyOnLoad(Object o)
+		{
+			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+		}
+
+		public static Object Instantiate(Object original)
+		{
+			if (original is GameObject go) return go.Clone();
+			if (original is Component c) { GameObject clone = c.gameObject.Clone(); return clone.GetComponent(c.GetType()); }
+			return original;
+		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			Object o = Instantiate(original);
+			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
+			if (t != null) { t.position = position; t.rotation = rotation; }
+			return o;
+		}
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
+		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+		}
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal List<Component> components = new List<Component>();
+		internal bool activeSelfValue = true;
+		internal bool isAsset;
+		internal bool dontDestroy;
+		public string tag = "Untagged";
+		public int layer;
+		public Transform transform { get; private set; }
+		public GameObject gameObject { get { return this; } }
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name)
+		{
+			this.name = name;
+			transform = new Transform();
+			Attach(transform);
+			Engine.Register(this);
+		}
+		public GameObject(string name, params Type[] types) : this(name)
+		{
+			foreach (Type t in types) AddComponent(t);
+		}
+
+		public bool activeSelf { get { return activeSelfValue; } }
+		public bool activeInHierarchy
+		{
+			get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (value == activeSelfValue) return;
+			bool wasActive = activeInHierarchy;
+			if (!value) foreach (GameObject g in Tree()) if (g.activeInHierarchy) g.OnDeactivate();
+			activeSelfValue = value;
+			if (!wasActive && activeInHierarchy) Engine.Activate(Tree().Where(g => g.activeInHierarchy));
+		}
+
+		void OnDeactivate()
+		{
+			foreach (Component c in components.ToArray())
+			{
+				MonoBehaviour mb = c as MonoBehaviour;
+				if (mb != null && mb.awake && mb.enabled) Engine.Call(mb, "OnDisable");
+				if (mb != null) Engine.StopCoroutines(mb, null);
+			}
+		}
+
+		internal IEnumerable<GameObject> Tree()
+		{
+			yield return this;
+			foreach (Transform child in transform.children.ToArray())
+				foreach (GameObject g in child.gameObject.Tree()) yield return g;
+		}
+
+		internal void Attach(Component c)
+		{
+			c.gameObject = this;
+			components.Add(c);
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			if (type == typeof(RectTransform) && !(transform is RectTransform))
+			{
+				RectTransform rt = new RectTransform();
+				rt.CopyFrom(transform);
+				components[components.IndexOf(transform)] = rt;
+				rt.gameObject = this;
+				transform = rt;
+				return rt;
+			}
+			if (typeof(UI.IRectComponent).IsAssignableFrom(type) && !(transform is RectTransform)) AddComponent(typeof(RectTransform));
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
+			if (!isAsset && !Engine.building && activeInHierarchy) Engine.Activate(new[] { this }, c);
+			return c;
+		}
+
+		internal void RemoveComponent(Component c)
+		{
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && mb.awake && mb.enabled && activeInHierarchy) Engine.Call(mb, "OnDisable");
+			components.Remove(c);
+			c.destroyed = true;
+		}
+
+		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
+		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) return new T[0];
+			return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default(T);
+		}
+
+		public bool CompareTag(string t) { return tag == t; }
+
+		public void SendMessage(string method) { SendMessage(method, null); }
+		public void SendMessage(string method, object value)
+		{
+			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) Engine.Call(mb, method, value);
+		}
+
+		public static GameObject Find(string name)
+		{
+			foreach (GameObject g in Engine.SceneObjects())
+				if (g.activeInHierarchy && (g.name == name || g.transform.PathMatches(name))) return g;
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
+
+		internal void DestroyTree()
+		{
+			if (transform.parent != null && !transform.parent.gameObject.destroyed) transform.parent.children.Remove(transform);
+			foreach (GameObject g in Tree().ToArray())
+			{
+				if (g.activeInHierarchy) g.OnDeactivate();
+				foreach (Component c in g.components.ToArray())
+				{
+					if (c is MonoBehaviour mb && mb.awake) Engine.Call(mb, "OnDestroy");
+					c.destroyed = true;
+				}
+				g.destroyed = true;
+			}
+		}
+
+		// Clones this object and its children; references among the cloned objects point at the clones.
+		internal GameObject Clone()
+		{
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			bool was = Engine.building;
+			Engine.building = true;
+			GameObject clone = CloneInto(null, map);
+			Engine.building = was;
+			clone.name = name + "(Clone)";
+			foreach (KeyValuePair<Object, Object> pair in map)
+				if (pair.Value is Component comp && !(comp is Transform)) Remap(comp, map);
+			if (!was && clone.activeInHierarchy) Engine.Activate(clone.Tree().Where(g => g.activeInHierarchy));
+			return clone;
+		}
+
+		GameObject CloneInto(Transform parent, Dictionary<Object, Object> map)
+		{
+			GameObject g = new GameObject(name);
+			g.tag = tag; g.layer = layer; g.activeSelfValue = activeSelfValue;
+			map[this] = g;
+			if (transform is RectTransform) g.AddComponent(typeof(RectTransform));
+			g.transform.CopyLocal(transform);
+			if (parent != null) g.transform.SetParent(parent, false);
+			map[transform] = g.transform;
+			foreach (Component c in components)
+			{
+				if (c is Transform) continue;
+				Component copy = c.CloneComponent();
+				copy.destroyed = false;
+				copy.ResetState();
+				g.Attach(copy);
+				map[c] = copy;
+			}
+			foreach (Transform child in transform.children) child.gameObject.CloneInto(g.transform, map);
+			return g;
+		}
+
+		static void Remap(Component comp, Dictionary<Object, Object> map)
+		{
+			for (Type t = comp.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+					object v = f.GetValue(comp);
+					if (v != null && map.TryGetValue((Object)v, out Object nv)) f.SetValue(comp, nv);
+				}
+		}
+	}
+
+	public class Component : Object
+	{
+		public GameObject gameObject { get; internal set; }
+		public Transform transform { get { return gameObject.transform; } }
+		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool CompareTag(string t) { return gameObject.tag == t; }
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+		public void SendMessage(string method, object value = null) { gameObject.SendMessage(method, value); }
+		internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
+		internal virtual void ResetState() { }
+	}
+
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+		public bool enabled
+		{
+			get { return _enabled; }
+			set
+			{
+				if (_enabled == value) return;
+				_enabled = value;
+				MonoBehaviour mb = this as MonoBehaviour;
+				if (mb != null && mb.awake && gameObject.activeInHierarchy) Engine.Call(mb, value ? "OnEnable" : "OnDisable");
+			}
+		}
+		public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awake, started;
+		internal override void ResetState() { awake = false; started = false; }
+
+		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time); }
+		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
+		public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(string method)
+		{
+			IEnumerator routine = (IEnumerator)Engine.FindMethod(GetType(), method, 0).Invoke(this, null);
+			return Engine.StartCoroutine(this, routine, method);
+		}
+		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
+		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentValue;
+		internal List<Transform> children = new List<Transform>();
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		internal virtual void CopyLocal(Transform t)
+		{
+			localPosition = t.localPosition; localRotation = t.localRotation; localScale = t.localScale;
+		}
+		internal void CopyFrom(Transform t)
+		{
+			CopyLocal(t);
+			parentValue = t.parentValue; children = t.children;
+			if (parentValue != null) parentValue.children[parentValue.children.IndexOf(t)] = this;
+			foreach (Transform c in children) c.parentValue = this;
+		}
+
+		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			Vector3 pos = position; Quaternion rot = rotation;
+			if (parentValue != null) parentValue.children.Remove(this);
+			parentValue = p;
+			if (p != null)
+			{
+				p.children.Add(this);
+				if (p.gameObject.isAsset != gameObject.isAsset) foreach (GameObject g in gameObject.Tree()) g.isAsset = p.gameObject.isAsset;
+			}
+			if (worldPositionStays) { position = pos; rotation = rot; }
+		}
+		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int i) { return children[i]; }
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (string part in path.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => c.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) { return Find(path); }
+		internal bool PathMatches(string path)
+		{
+			if (!path.Contains("/")) return false;
+			string[] parts = path.TrimStart('/').Split('/');
+			Transform t = this;
+			for (int i = parts.Length - 1; i >= 0; i--, t = t.parentValue)
+				if (t == null || t.name != parts[i]) return false;
+			return !path.StartsWith("/") || t == null;
+		}
+
+		public Vector3 position
+		{
+			get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 v = localRotation * Vector3.Scale(localScale, p) + localPosition;
+			return parentValue == null ? v : parentValue.TransformPoint(v);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 v = parentValue == null ? p : parentValue.InverseTransformPoint(p);
+			v = Quaternion.Inverse(localRotation) * (v - localPosition);
+			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+
+		public void LookAt(Transform target) { LookAt(target.position); }
+		public void LookAt(Vector3 point)
+		{
+			Vector3 dir = point - position;
+			if (dir.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(dir);
+		}
+		public void Translate(Vector3 delta) { position += rotation * delta; }
+		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+	}
+
+	public class YieldInstruction { }
+	public class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal Stack<IEnumerator> routines = new Stack<IEnumerator>();
+		internal string method;
+		internal object wait;
+		internal double waitUntil;
+		internal bool done;
+	}
+	public class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+	public class WaitForFixedUpdate : YieldInstruction { }
+	public class WaitForEndOfFrame : YieldInstruction { }
+
+	// An operation that finishes on the frame after its scene activation is allowed.
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool allowSceneActivation;
+		internal int allowedFrame = -1;
+		public bool isDone
+		{
+			get
+			{
+				if (!allowSceneActivation) return false;
+				if (allowedFrame < 0) allowedFrame = Time.frameCount;
+				return Time.frameCount > allowedFrame;
+			}
+		}
+		public float progress { get { return isDone ? 1f : 0.9f; } }
+	}
+}
