@@ -90,7 +90,7 @@ public static class Program
 	}
 
 	// Hovering for the player's serve, or on the player's side after its first bounce there.
-	static bool IsPlayersBall(Ball ball)
+	public static bool IsPlayersBall(Ball ball)
 	{
 		object state = typeof(Ball).GetField("ballstate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ball);
 		BallState s = (BallState)state;
@@ -103,7 +103,7 @@ public static class Program
 	{
 		Console.WriteLine("Scene: " + Application.loadedLevelName);
 		foreach (Text t in Object.FindObjectsOfType<Text>())
-			if (t.enabled && t.text != "" && t.GetComponentsInParentAll<Canvas>().All(c => c.enabled))
+			if (t.enabled && t.text != "" && t.transform.lossyScale != Vector3.zero && t.GetComponentsInParentAll<Canvas>().All(c => c.enabled))
 				Console.WriteLine("Text " + t.name + ": " + t.text);
 		foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>())
 			if (t.text != "") Console.WriteLine("Text " + t.name + ": " + t.text);

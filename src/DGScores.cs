@@ -26,6 +26,7 @@ public class DGScores {
 	{
 		// Setup runs when the object is built, so creating a DGScores starts Google Play Games
 		// sign-in.
+		GoogleGPGSAgent.OnInitializationCompleted += new GoogleGPGSAgent.OnInitializationCompleted_Delegate (OnInitializationCompleted);
 		GoogleGPGS.Instance ().Init ("YOUR_GOOGLE_PLAY_GAMES_APP_ID", string.Empty, GoogleUILayout.WINDOW, true, false, true);
 	}
 	

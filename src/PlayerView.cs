@@ -102,19 +102,19 @@ public class PlayerView : SelectView
 		// and scene change. It is never cleared in this view.
 		if (!alreadyPressed)
 		{
-			// player1 must be set before the Tournament is built, because opponent drawing
-			// excludes Global.player1.
+			// player1 and the saved player must be set before the Tournament is built: opponent
+			// drawing excludes Global.player1, and the user's slot takes the saved player.
 			Global.player1 = Global.getParticipant(player);
+			DataStore.setSavedPlayer(player);
 			Global.tournament = new Tournament(Global.level);
 			
 			DataStore.setSavedTournament(Global.tournament);
-			DataStore.setSavedPlayer(player);
 			DataStore.markAsPlayed( player );
 			
 			bool __hasPlayedWithEverybody = true;
 			for (int i=0; i<Global.participants.Count; ++i)
 			{
-				if (DataStore.hasPlayedWith(i))
+				if (!DataStore.hasPlayedWith(i))
 					__hasPlayedWithEverybody = false;
 			}
 			if (__hasPlayedWithEverybody)

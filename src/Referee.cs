@@ -235,7 +235,7 @@ public class Referee : MonoBehaviour
 			player2Score = Score.Forty;
 		}
 		
-        if (player1Score != Score.Zero)
+        if (player2Score != Score.Zero)
         {
             perfectAceSet = false;
             perfectMatch = false;

@@ -35,9 +35,11 @@ public class SocialUtil
 	{
 		if (net == Network.Facebook)
 		{
+			Global.mSocial.postFacebook(achievementTitle);
 		} 
 		else if (net == Network.Twitter)
 		{
+			Global.mSocial.postTwitter(achievementTitle);
 		}
 	}
 	
@@ -45,9 +47,11 @@ public class SocialUtil
 	{
 		if (net == Network.Facebook)
 		{
+			Global.mSocial.postFacebook(description);
 		}
 		else if (net == Network.Twitter)
 		{
+			Global.mSocial.postTwitter(description);
 		}
 	}
 	

@@ -82,7 +82,6 @@ public class Tournament
 	
 	internal void playRound(bool a_playerWin)
 	{
-		DataStore.setSavedTournament(this);
 		if (a_playerWin)
 		{
 			// we swap participants
@@ -133,6 +132,7 @@ public class Tournament
 		} else {
 			playerKickedOut = true;
 		}
+		DataStore.setSavedTournament(this);
 	}
 		
 	internal void setOpponentForThisRound()

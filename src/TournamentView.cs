@@ -66,15 +66,15 @@ public class TournamentView : View
         }
         else if(tournament.currentRound == 1)
         {
-            // Both branches pick this round's opponent before showBeginning, which reads the
-            // opponents left.
+            // Both branches pick this round's opponent first. Round 1 shows the opponents left;
+            // a later round shows the opponent just beaten.
             tournament.setOpponentForThisRound(); // force round 1
             showBeginning();
         }
         else
         {
             tournament.setOpponentForThisRound();
-            showBeginning();
+            showNext();
         }
 
         string skin = Global.player1.skinName;

@@ -320,7 +320,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static event LogCallback logMessageReceived;
-		public static string persistentDataPath { get { return Engine.dataPath; } }
+		public static string persistentDataPath { get { Directory.CreateDirectory(Engine.dataPath); return Engine.dataPath; } }
 		public static string loadedLevelName { get { return Engine.sceneName; } }
 		public static void LoadLevel(string name) { Engine.Load(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.Load(name, true); }

@@ -1,0 +1,322 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 19-25: a match, from the serve to the result, and the rules of BallState and Referee.
+public class MatchTests
+{
+	static GameGUI Gui { get { return Object.FindObjectOfType<GameGUI>(); } }
+	static Referee Referee { get { return Object.FindObjectOfType<Referee>(); } }
+	static Ball Ball { get { return Object.FindObjectOfType<Ball>(); } }
+	static Participant P1 { get { return Global.player1; } }
+	static Participant P2 { get { return Global.player2; } }
+	static bool Touches { get { return Camera.main != null && Camera.main.GetComponent<PhysicsRaycaster>().enabled; } }
+
+	// A new player takes the first tournament and player, and selects the match on the tournament
+	// screen; the seed makes the opponent's choices the same each run.
+	static void ToMatch(int seed)
+	{
+		Play.Fresh();
+		Random.InitState(seed);
+		Play.Do("call onPlay", "call Select", "call Select", "call onSelect");
+	}
+
+	static void StartMatch(int seed = 3)
+	{
+		ToMatch(seed);
+		Assert.True(Engine.RunUntil(() => Touches, 10));
+	}
+
+	static string Score()
+	{
+		return Points(Gui.score_player) + "-" + Points(Gui.score_opponent);
+	}
+
+	static string Points(GameObject sign) { return sign.transform.FindChild("Points").GetComponent<Text>().text; }
+
+	static int Lights(GameObject sign)
+	{
+		return System.Array.FindAll(sign.GetComponentsInChildren<Image>(), i => i.sprite != null && i.sprite.name == "led_on").Length;
+	}
+
+	static void AddPoints(Participant p, int n)
+	{
+		for (int i = 0; i < n; i++) Referee.addPoint(p);
+	}
+
+	static bool Serving { get { return Ball.GetComponent<Rigidbody>().isKinematic; } }
+
+	// A swipe of dy pixels; a serve goes toward the box across the court.
+	static void Swipe(float dy)
+	{
+		Play.Do("swipe " + (Serving ? (Referee.serveRightSide ? 64 : -64) : 0) + " " + dy);
+	}
+
+	// Serves in until the opponent returns, and waits for its ball.
+	static void ToRally()
+	{
+		while (Engine.RunUntil(() => Program.IsPlayersBall(Ball), 10) && Serving) Swipe(300);
+	}
+
+	// Swipes dy pixels at every ball until the result.
+	static void PlayOut(float dy)
+	{
+		for (int i = 0; i < 300 && Gui.wins.text == ""; i++)
+			if (Engine.RunUntil(() => Gui.wins.text != "" || Program.IsPlayersBall(Ball), 30) && Gui.wins.text == "") Swipe(dy);
+	}
+
+	[Fact]
+	public void MatchStartsOnTheChosenCourtAfterTheAdAndTheIntro()
+	{
+		ToMatch(3);
+		Play.Do("wait 1.6");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(2, Engine.Reports.FindAll(r => r == "Ads: showing ad").Count);
+		Assert.Same(Resources.Load<PhysicMaterial>("Materials/nivel1"), GameObject.Find("campo").GetComponent<Collider>().material);
+		Assert.Equal("nivel1", GameObject.Find("campo").GetComponent<Renderer>().sharedMaterial.mainTexture.name);
+		Assert.True(GameObject.Find("Field").transform.FindChild("nivel1(Clone)").childCount > 0);
+		Assert.Equal(P1.name, Gui.photo_player.GetComponentInChildren<Text>().text);
+		Assert.Equal(P2.name, Gui.photo_opponent.GetComponentInChildren<Text>().text);
+		Assert.Equal(P2.alias, Gui.photo_opponent.transform.FindChild("Photo").GetComponent<Image>().sprite.name);
+		Assert.True(Camera.main.GetComponent<Animation>().IsPlaying("intro"));
+		Assert.False(Touches);
+		Play.Do("wait 3");
+		Assert.True(Touches);
+		Assert.True(Play.Reported("Analytics: screen Game_Level_1"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ServeAndRallyBySwipingWithTutorialAndSpeed()
+	{
+		StartMatch();
+		Player player = Object.FindObjectOfType<Player>();
+		Assert.True(player.Tutorial.activeSelf);
+		Play.Do("swipe 64 300");
+		Assert.False(player.Tutorial.activeSelf);
+		Assert.InRange(int.Parse(GameObject.Find("Tennis_Speedtracker").GetComponentInChildren<TextMesh>().text), 100, 200);
+		Assert.Equal(CourtArea.OpponentServiceRight, Ball.getGameAreaBelowPoint(Ball.landingPoint));
+		ToRally();
+		Play.Do("swipe 0 300");
+		Assert.Same(P2, Ball.getPlayerOnAreaBelowPoint(Ball.landingPoint));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void SmashNearTheNet()
+	{
+		StartMatch();
+		List<string> logs = new List<string>();
+		Application.logMessageReceived += (m, s, t) => logs.Add(m);
+		Play.Do("swipe 64 300");
+		// The opponent's return: a high lob that drops just over the net.
+		Ball.transform.position = new Vector3(0, 1, -2.8f);
+		Ball.opponentHit(new Vector3(0, 7.3f, 2));
+		Play.Do("swipe 0 300");
+		Assert.Contains(logs, l => l.StartsWith("VA A SER SPIKE"));
+		Assert.Same(P2, Ball.getPlayerOnAreaBelowPoint(Ball.landingPoint));
+		Assert.True(Ball.landingPoint.z > -1.6f);
+	}
+
+	[Fact]
+	public void OpponentServesItsOwnSetsIntoThePlayersBox()
+	{
+		StartMatch();
+		AddPoints(P1, 3);
+		Referee.takeAction(RefereeAction.Out, P2, false);
+		Assert.Same(P2, Referee.servePlayer);
+		Assert.True(Engine.RunUntil(() => Program.IsPlayersBall(Ball), 10));
+		Assert.Equal(CourtArea.PlayerServiceRight, Ball.getGameAreaBelowPoint(Ball.transform.position));
+		Play.Do("swipe 0 300");
+		Assert.Same(P2, Ball.getPlayerOnAreaBelowPoint(Ball.landingPoint));
+		Assert.False(Play.Reported("Sound: fault"));
+	}
+
+	[Fact]
+	public void LineCallsFromTheBounces()
+	{
+		StartMatch();
+		Play.Do("swipe 64 1200");
+		Assert.Equal("FAULT", Gui.state.text);
+		Play.Do("wait 3", "swipe 64 1200", "wait 1");
+		Assert.Equal("0-15", Score());
+		ToRally();
+		string lost = Points(Gui.score_opponent);
+		Play.Do("swipe 0 1200", "wait 1");
+		Assert.Equal("OUT", Gui.state.text);
+		Assert.NotEqual(lost, Points(Gui.score_opponent));
+		foreach (string call in new[] { "fault", "out" }) Assert.True(Play.Reported("Sound: " + call));
+	}
+
+	[Fact]
+	public void LetWhenTheServeClipsTheNetAndLandsInTheBox()
+	{
+		StartMatch();
+		// A serve whose ball comes down onto the net's top and drops over it, as a swipe launches it.
+		Vector3 p = Ball.transform.position;
+		float t = 1.2f;
+		Ball.playerHit(new Vector3(-0.55f, (0.5f - p.y + 4.905f * t * t) / t, -p.z / t));
+		Ball.endPlayerHit();
+		Play.Do("wait 2.5");
+		Assert.Equal("LET", Gui.state.text);
+		Assert.True(Play.Reported("Sound: let"));
+		Assert.Equal("0-0", Score());
+		Assert.False(Referee.canLet);
+	}
+
+	[Fact]
+	public void PointTurnsTheCameraAndTheCrowdApplauds()
+	{
+		StartMatch();
+		Play.Do("swipe 64 1200", "wait 3", "swipe 64 1200", "wait 1.2");
+		Assert.Equal("0-15", Score());
+		Assert.True(Play.Reported("Sound: 0-15 in 1.5 s"));
+		Assert.Equal(20f, Camera.main.fieldOfView);
+		Assert.True(Play.Reported("Sound: applause"));
+		Play.Do("wait 2");
+		Assert.Equal(60f, Camera.main.fieldOfView);
+	}
+
+	[Fact]
+	public void BallStateCallsTheRules()
+	{
+		StartMatch();
+		BallState s = new BallState(Referee);
+		s.serve(P1, true);
+		s.bounce(CourtArea.OpponentServiceRight);
+		Assert.Same(P2, s.responsiblePlayer);
+		s.bounce(CourtArea.OpponentBack);
+		Assert.Equal("IN", Gui.state.text);
+		Assert.Equal("15-0", Score());
+
+		s.serve(P1, false);
+		s.bounce(CourtArea.Net);
+		s.bounce(CourtArea.OpponentServiceLeft);
+		Assert.Equal("LET", Gui.state.text);
+		s.serve(P1, false);
+		s.bounce(CourtArea.OpponentServiceRight);
+		Assert.Equal("FAULT", Gui.state.text);
+		Assert.Equal("15-0", Score());
+		s.serve(P1, false);
+		s.bounce(CourtArea.Net);
+		s.bounce(CourtArea.PlayerServiceLeft);
+		Assert.Equal("15-15", Score());
+
+		s.serve(P2, true);
+		s.hit(P1);
+		s.bounce(CourtArea.Net);
+		s.bounce(CourtArea.PlayerBack);
+		Assert.Equal("OUT", Gui.state.text);
+		Assert.Equal("15-30", Score());
+
+		s.hit(P2);
+		s.bounce(CourtArea.PlayerServiceLeft);
+		for (int i = 0; i < 16; i++) s.stay();
+		Assert.Equal("IN", Gui.state.text);
+		Assert.Equal("15-40", Score());
+		s.serve(P1, true);
+		for (int i = 0; i < 50; i++) s.stay();
+		Assert.Equal("15-40", Score());
+	}
+
+	[Fact]
+	public void RefereeScoresDeuceAdvantageSetsAndMatch()
+	{
+		StartMatch();
+		AddPoints(P1, 3);
+		AddPoints(P2, 3);
+		Assert.Equal("40-40", Score());
+		Assert.True(Play.Reported("Sound: deuce in 1.5 s"));
+		AddPoints(P1, 1);
+		Assert.Equal("AD-40", Score());
+		Assert.True(Play.Reported("Sound: advantage in 1.5 s"));
+		AddPoints(P2, 1);
+		Assert.Equal("40-40", Score());
+		AddPoints(P1, 2);
+		Assert.Equal("0-0", Score());
+		Assert.Equal(1, Lights(Gui.score_player));
+		Assert.False(DataStore.isFirstTime());
+		Assert.False(Play.Reported(DGScores.LOGRO_THE_PERFECTIONIST));
+
+		Referee.takeAction(RefereeAction.Fault, P2, false);
+		Assert.Equal("0-0", Score());
+		Referee.takeAction(RefereeAction.Fault, P2, false);
+		Assert.Equal("15-0", Score());
+		AddPoints(P1, 3);
+		Assert.Equal(2, Lights(Gui.score_player));
+		Assert.Equal("You Win!", Gui.wins.text);
+		Assert.True(Play.Reported(DGScores.LOGRO_THE_PERFECTIONIST));
+		Assert.False(Play.Reported(DGScores.LOGRO_THE_PROFESSIONAL));
+	}
+
+	[Fact]
+	public void PerfectMatchIsReportedAsProfessional()
+	{
+		StartMatch();
+		AddPoints(P1, 8);
+		Assert.True(Play.Reported(DGScores.LOGRO_THE_PROFESSIONAL));
+		Assert.Equal(2, Engine.Reports.FindAll(r => r.Contains(DGScores.LOGRO_THE_PERFECTIONIST)).Count);
+	}
+
+	[Fact]
+	public void WinningBySwipesRecordsTheRoundAndContinuesToTheTournament()
+	{
+		StartMatch();
+		PlayOut(300);
+		Assert.Equal("You Win!", Gui.wins.text);
+		Assert.Equal(2, Global.tournament.currentRound);
+		Assert.Equal(1, DataStore.partidosGanados);
+		Assert.True(Play.Reported("GPGS: score 1 -> " + DGScores.RANKING_PARTIDOS));
+		Play.Do("call onBtFacebook", "call onBtTwitter", "wait 1");
+		Assert.Contains(FB.Posts, x => x.Contains("I won against " + P2.name));
+		Assert.Contains(TwitterBridge.Posts, x => x.StartsWith("I won against " + P2.name));
+		Play.Do("call onContinueWin");
+		Assert.Equal("menu_tournament", Application.loadedLevelName);
+		Play.Restart();
+		Assert.Equal(1, DataStore.partidosGanados);
+		Assert.Equal(2, DataStore.getSavedTournament().currentRound);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void LosingByLongSwipesEndsInTheMenu()
+	{
+		StartMatch();
+		PlayOut(1200);
+		Assert.Equal("You Lose", Gui.wins.text);
+		Assert.True(Play.Reported(DGScores.LOGRO_NO_HANDS_NO_MATCH));
+		Assert.Equal(0, DataStore.partidosGanados);
+		Play.Do("wait 3", "call onContinueWin");
+		Assert.Equal("menu_main", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void WonMatchLeftFromTheResultComesBackPlayed()
+	{
+		StartMatch();
+		AddPoints(P1, 8);
+		Play.Do("key escape", "wait 1");
+		Assert.Equal("menu_main", Application.loadedLevelName);
+		Play.Restart();
+		Assert.Equal(2, DataStore.getSavedTournament().currentRound);
+	}
+
+	[Fact]
+	public void PauseResumeAndExit()
+	{
+		StartMatch();
+		Play.Do("key escape");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Gui.exit.gameObject.activeSelf);
+		Assert.False(Touches);
+		Play.Do("call togglePause");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Touches);
+		Play.Do("pause", "resume");
+		Assert.Equal(0f, Time.timeScale);
+		Play.Do("call onExit");
+		Assert.Equal("menu_main", Application.loadedLevelName);
+	}
+}
