@@ -1,6 +1,5 @@
 // Stand-in for Unity's built-in components and assets: camera, sound, animation, renderers,
 // particles, curves. Written for this project from the game's calls; sound prints what it plays.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -40,10 +39,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class AudioClip : Object
-	{
-		public float length = 1f;
-	}
+	public class AudioClip : Object { }
 
 	public static class AudioListener
 	{
@@ -56,7 +52,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float time;
 		public bool loop;
-		public bool mute;
 		public bool isPlaying { get; private set; }
 		static string Name(AudioClip c) { return c == null ? "(no clip)" : c.name; }
 		public void Play() { isPlaying = true; Engine.Report("Sound: " + Name(clip)); }
@@ -95,7 +90,6 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		Queue<string> queue = new Queue<string>();
 		AnimationState playing;
-		public bool isPlaying { get { return playing != null; } }
 		public bool IsPlaying(string name) { return playing != null && playing.name == name; }
 		public void AddClip(AnimationClip clip, string name) { states[name] = new AnimationState { name = name, clip = clip }; }
 		public AnimationState this[string name] { get { return State(name); } }
@@ -156,9 +150,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 		public Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
 	}
 
 	public class Renderer : Component
@@ -181,11 +174,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 	public class TrailRenderer : Renderer { }
-	public class LineRenderer : Renderer
-	{
-		public Vector3[] positions = new Vector3[0];
-		public void SetPosition(int i, Vector3 p) { if (i >= positions.Length) Array.Resize(ref positions, i + 1); positions[i] = p; }
-	}
+	public class LineRenderer : Renderer { }
 
 	public class TextMesh : Component
 	{

@@ -229,7 +229,6 @@ namespace UnityEngine
 
 		internal static void AddInvoke(MonoBehaviour mb, string method, float time) { invokes.Add(Tuple.Create(mb, method, (double)Time.time + time)); }
 		internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.Item1 == (object)mb && (method == null || i.Item2 == method)); }
-		internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.Item1 == (object)mb && i.Item2 == method); }
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
@@ -311,7 +310,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount;
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
@@ -340,7 +338,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message, LogType.Log); }
-		public static void LogWarning(object message) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
 		static void Write(object message, LogType type)
 		{
@@ -388,7 +385,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position;
-		public Vector2 deltaPosition;
 	}
 
 	public static class Input

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && destroyed); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t)
@@ -71,11 +70,8 @@ namespace UnityEngine
 		internal bool isAsset;
 		internal bool dontDestroy;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -157,7 +153,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
@@ -170,9 +165,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
-		public void SendMessage(string method) { SendMessage(method, null); }
 		public void SendMessage(string method, object value)
 		{
 			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) Engine.Call(mb, method, value);
@@ -189,7 +181,6 @@ namespace UnityEngine
 			return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
 		internal void DestroyTree()
 		{
@@ -224,7 +215,7 @@ namespace UnityEngine
 		GameObject CloneInto(Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject g = new GameObject(name);
-			g.tag = tag; g.layer = layer; g.activeSelfValue = activeSelfValue;
+			g.tag = tag; g.activeSelfValue = activeSelfValue;
 			map[this] = g;
 			if (transform is RectTransform) g.AddComponent(typeof(RectTransform));
 			g.transform.CopyLocal(transform);
@@ -261,13 +252,10 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string t) { return gameObject.tag == t; }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string method, object value = null) { gameObject.SendMessage(method, value); }
 		internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
@@ -297,9 +285,7 @@ namespace UnityEngine
 		internal override void ResetState() { awake = false; started = false; }
 
 		public void Invoke(string method, float time) { Engine.AddInvoke(this, method, time); }
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string method) { Engine.CancelInvoke(this, method); }
-		public bool IsInvoking(string method) { return Engine.IsInvoking(this, method); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string method)
@@ -308,8 +294,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, routine, method);
 		}
 		public void StopCoroutine(string method) { Engine.StopCoroutines(this, method); }
-		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}
@@ -335,7 +319,6 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position; Quaternion rot = rotation;
@@ -387,8 +370,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -401,7 +382,6 @@ namespace UnityEngine
 			v = Quaternion.Inverse(localRotation) * (v - localPosition);
 			return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 point)
@@ -410,7 +390,6 @@ namespace UnityEngine
 			if (dir.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(dir);
 		}
 		public void Translate(Vector3 delta) { position += rotation * delta; }
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 	}
 
 	public class YieldInstruction { }
@@ -429,7 +408,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public class WaitForFixedUpdate : YieldInstruction { }
-	public class WaitForEndOfFrame : YieldInstruction { }
 
 	// An operation that finishes on the frame after its scene activation is allowed.
 	public class AsyncOperation : YieldInstruction
@@ -445,6 +423,5 @@ namespace UnityEngine
 				return Time.frameCount > allowedFrame;
 			}
 		}
-		public float progress { get { return isDone ? 1f : 0.9f; } }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		public float bounciness;
 		public float dynamicFriction = 0.6f;
-		public float staticFriction = 0.6f;
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
@@ -20,7 +19,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
-		public float mass = 1f;
 		bool kinematic;
 		// A kinematic body is moved only by scripts; it keeps no velocity of its own.
 		public bool isKinematic
@@ -28,7 +26,6 @@ namespace UnityEngine
 			get { return kinematic; }
 			set { kinematic = value; if (value) velocity = Vector3.zero; }
 		}
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 	}
 
 	public abstract class Collider : Component
@@ -37,7 +34,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		PhysicMaterial mat;
 		public PhysicMaterial material { get { return mat; } set { mat = value; } }
-		public PhysicMaterial sharedMaterial { get { return mat; } set { mat = value; } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public abstract Bounds bounds { get; }
 
@@ -86,7 +82,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
-		public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
 	}
 
 	public struct RaycastHit
@@ -96,7 +91,6 @@ namespace UnityEngine
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public static class Physics

@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		public Vector2 anchoredPosition;
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 offsetMin, offsetMax;
+		public Vector2 offsetMin;
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 		internal override void CopyLocal(Transform t)
@@ -16,7 +16,7 @@ namespace UnityEngine
 			base.CopyLocal(t);
 			RectTransform r = t as RectTransform;
 			if (r == null) return;
-			anchoredPosition = r.anchoredPosition; sizeDelta = r.sizeDelta; offsetMin = r.offsetMin; offsetMax = r.offsetMax; pivot = r.pivot;
+			anchoredPosition = r.anchoredPosition; sizeDelta = r.sizeDelta; offsetMin = r.offsetMin; pivot = r.pivot;
 		}
 	}
 
