@@ -81,8 +81,7 @@ public class iTween : MonoBehaviour
 		}
 
 		if (kind == Kind.Move && Has("path")) { ax = ay = az = true; return; }
-		string vectorKey = kind == Kind.Move ? "position" : kind == Kind.Scale ? "scale" : "rotation";
-		bool whole = Has(vectorKey) && Get(vectorKey) is Vector3;
+		bool whole = Has(VectorKey) && Get(VectorKey) is Vector3;
 		ax = whole || Has("x"); ay = whole || Has("y"); az = whole || Has("z");
 
 		if (from)
@@ -105,10 +104,7 @@ public class iTween : MonoBehaviour
 			List<Vector3> points = new List<Vector3>();
 			bool fromHere = !Has("movetopath") || Convert.ToBoolean(Get("movetopath"));
 			if (fromHere) points.Add(startVec);
-			object p = Get("path");
-			if (p is IEnumerable<Vector3> vs) points.AddRange(vs);
-			else if (p is IEnumerable<Transform> ts) foreach (Transform t in ts) points.Add(local ? t.localPosition : t.position);
-			if (points.Count == 0) points.Add(startVec);
+			points.AddRange((Vector3[])Get("path"));
 			path = points.ToArray();
 			pathLengths = new float[path.Length];
 			for (int i = 1; i < path.Length; i++) pathLengths[i] = pathLengths[i - 1] + Vector3.Distance(path[i - 1], path[i]);
@@ -122,13 +118,14 @@ public class iTween : MonoBehaviour
 	Vector3 Target(Vector3 basis)
 	{
 		Vector3 v = basis;
-		string vectorKey = kind == Kind.Move ? "position" : kind == Kind.Scale ? "scale" : "rotation";
-		if (Has(vectorKey) && Get(vectorKey) is Vector3 whole) v = whole;
+		if (Has(VectorKey) && Get(VectorKey) is Vector3 whole) v = whole;
 		if (Has("x")) v.x = Float("x");
 		if (Has("y")) v.y = Float("y");
 		if (Has("z")) v.z = Float("z");
 		return v;
 	}
+
+	string VectorKey { get { return kind == Kind.Move ? "position" : "scale"; } }
 
 	Vector3 Current()
 	{
@@ -164,7 +161,7 @@ public class iTween : MonoBehaviour
 		if (Has("oncomplete"))
 		{
 			GameObject target = TargetObject("oncompletetarget");
-			if (target != null) target.SendMessage(Convert.ToString(Get("oncomplete")), Has("oncompleteparams") ? Get("oncompleteparams") : null);
+			if (target != null) target.SendMessage(Convert.ToString(Get("oncomplete")), null);
 		}
 		Destroy(this);
 	}
@@ -247,10 +244,7 @@ public class iTween : MonoBehaviour
 
 	GameObject TargetObject(string key)
 	{
-		object o = Get(key);
-		if (o is GameObject g) return g;
-		if (o is Component c) return c ? c.gameObject : null;
-		return gameObject;
+		return Has(key) ? (GameObject)Get(key) : gameObject;
 	}
 
 	bool Has(string key) { return Find(key, out _); }
