@@ -2,7 +2,6 @@
 // turns typed commands into the taps, swipes and keys a player gives.
 using System;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -65,25 +64,25 @@ public static class Program
 	// Waits until the ball is the player's to hit, then drags from it DX, DY pixels in 0.1 s.
 	public static bool Swipe(float dx, float dy)
 	{
-		Player player = Object.FindObjectOfType<Player>();
-		if (player == null || !Engine.RunUntil(() => Camera.main != null && Camera.main.GetComponent<PhysicsRaycaster>().enabled && IsPlayersBall(player.ball), 30f))
+		Player player = null;
+		if (!Engine.RunUntil(() => (player = Object.FindObjectOfType<Player>()) != null && Camera.main != null && Camera.main.GetComponent<PhysicsRaycaster>().enabled && IsPlayersBall(player.ball), 30f))
 		{
 			Console.WriteLine("the ball is not yours to hit");
 			return false;
 		}
 		Vector2 start = Camera.main.WorldToScreenPoint(player.ball.transform.position);
 		Input.SetFinger(start);
-		player.onTouchHit(new PointerEventData { position = start, pressPosition = start });
+		player.onTouchHit(new PointerEventData { position = start });
 		Vector2 last = start;
 		for (int i = 1; i <= 6; i++)
 		{
 			Engine.Frame();
 			Vector2 p = start + new Vector2(dx, dy) * (i / 6f);
 			Input.SetFinger(p);
-			player.onTouchMoved(new PointerEventData { position = p, delta = p - last, pressPosition = start });
+			player.onTouchMoved(new PointerEventData { position = p, delta = p - last });
 			last = p;
 		}
-		player.onTouchReleased(new PointerEventData { position = last, pressPosition = start });
+		player.onTouchReleased(new PointerEventData { position = last });
 		Input.SetFinger(null);
 		Engine.Run(1f);
 		return true;
@@ -103,25 +102,36 @@ public static class Program
 	{
 		Console.WriteLine("Scene: " + Application.loadedLevelName);
 		foreach (Text t in Object.FindObjectsOfType<Text>())
-			if (t.enabled && t.text != "" && t.transform.lossyScale != Vector3.zero && t.GetComponentsInParentAll<Canvas>().All(c => c.enabled))
+			if (t.text != "" && Visible(t))
 				Console.WriteLine("Text " + t.name + ": " + t.text);
 		foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>())
 			if (t.text != "") Console.WriteLine("Text " + t.name + ": " + t.text);
+		foreach (Image i in Object.FindObjectsOfType<Image>())
+			if (i.sprite != null && Visible(i))
+				Console.WriteLine("Image " + i.name + ": " + i.sprite.name);
 		Ball ball = Object.FindObjectOfType<Ball>();
 		if (ball != null) Console.WriteLine("Ball: " + ball.transform.position);
 		GameGUI gui = Object.FindObjectOfType<GameGUI>();
 		if (gui != null) Console.WriteLine("Score: " + Points(gui.score_player) + " - " + Points(gui.score_opponent) + ", sets " + Sets(gui.score_player) + " - " + Sets(gui.score_opponent));
 	}
 
-	static string Points(GameObject sign) { return sign.transform.FindChild("Points").GetComponent<Text>().text; }
-	static int Sets(GameObject sign)
+	// Enabled, not scaled to nothing, and under no disabled canvas.
+	static bool Visible(Graphic g)
 	{
-		return sign.transform.FindChild("Points").GetComponentsInChildren<Image>().Count(i => i.sprite != null && i.sprite.name == "led_on");
+		if (!g.enabled || g.transform.lossyScale == Vector3.zero) return false;
+		for (Transform t = g.transform; t != null; t = t.parent)
+			foreach (Canvas c in t.GetComponents<Canvas>())
+				if (!c.enabled) return false;
+		return true;
 	}
 
-	static System.Collections.Generic.IEnumerable<T> GetComponentsInParentAll<T>(this Component c)
+	// A score sign's points and its lit set lights.
+	public static string Points(GameObject sign) { return sign.transform.FindChild("Points").GetComponent<Text>().text; }
+	public static int Sets(GameObject sign)
 	{
-		for (Transform t = c.transform; t != null; t = t.parent)
-			foreach (T found in t.GetComponents<T>()) yield return found;
+		int lit = 0;
+		foreach (Image i in sign.transform.FindChild("Points").GetComponentsInChildren<Image>())
+			if (i.sprite != null && i.sprite.name == "led_on") lit++;
+		return lit;
 	}
 }

@@ -78,14 +78,14 @@ public static class Scenes
 		cam.transform.position = new Vector3(0, 1, -4);
 		cam.AddComponent<CameraWaggle>();
 
-		AudioSource music = Add<AudioSource>("MenuMusic");
+		// The loop survives into the match (DontDestroyOnLoad), where GameGUI fades it out.
+		AudioSource music = Add<AudioSource>("MusicaLoop");
 		music.tag = "Music";
 		music.clip = Clip("menu_music");
 		music.loop = true;
 
 		Canvas canvas = Canvas("Canvas");
 		canvas.gameObject.AddComponent<Animator>();
-		Label("Title", canvas.transform, "Fingertip Tennis");
 		GameObject buttons = Obj("Buttons", canvas.transform, typeof(RectTransform));
 		buttons.tag = "Ad";
 		Btn("Play", buttons.transform, "PLAY");
@@ -276,9 +276,12 @@ public static class Scenes
 		GameObject tracker = Obj("Tennis_Speedtracker", field, typeof(MeshRenderer));
 		tracker.transform.localPosition = new Vector3(1.8f, 0.1f, 0);
 		Add<TextMesh>("Speed", tracker.transform);
-		string[] areas = { "saque1", "saque2", "saque3", "saque4", "fondo1", "fondo2" };
-		for (int i = 0; i < 6; i++)
-			Box(areas[i], field, i < 4 ? (i % 2 - 0.5f) : 0, 0.1f, i < 4 ? (i < 2 ? -0.8f : 0.8f) : (i == 4 ? -2.3f : 2.3f), i < 4 ? 1 : 2, 0.02f, i < 4 ? 1.6f : 1.4f);
+		Box("saque1", field, -0.5f, 0.1f, -0.8f, 1, 0.02f, 1.6f);
+		Box("saque2", field, 0.5f, 0.1f, -0.8f, 1, 0.02f, 1.6f);
+		Box("saque3", field, -0.5f, 0.1f, 0.8f, 1, 0.02f, 1.6f);
+		Box("saque4", field, 0.5f, 0.1f, 0.8f, 1, 0.02f, 1.6f);
+		Box("fondo1", field, 0, 0.1f, -2.3f, 2, 0.02f, 1.4f);
+		Box("fondo2", field, 0, 0.1f, 2.3f, 2, 0.02f, 1.4f);
 		for (int s = -1; s <= 1; s += 2)
 		{
 			Box("Out", field, 6.5f * s, 0, 0, 1, 4, 22).tag = "Out";

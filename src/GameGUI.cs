@@ -347,7 +347,7 @@ public class GameGUI : View {
 			iTween.Stop(exit.gameObject);
 			iTween.Stop(gameObject);
 			iTween.ValueTo(gameObject,iTween.Hash("from",continueButton.GetComponent<RectTransform>().anchoredPosition.y,"to", 640f,"time",0.6f,"easetype",iTween.EaseType.easeOutBack,"onupdate","changeContinueButtonY","ignoretimescale",true));
-			iTween.ValueTo(gameObject,iTween.Hash("from",exit.GetComponent<RectTransform>().anchoredPosition.y,"to", 640f,"time",0.6f,"easetype",iTween.EaseType.easeOutBack,"onupdate","changeExitButtonY","ignoretimescale",true));
+			iTween.ValueTo(gameObject,iTween.Hash("from",exit.GetComponent<RectTransform>().anchoredPosition.y,"to", 640f,"time",0.6f,"easetype",iTween.EaseType.easeOutBack,"onupdate","changeExitButtonY","ignoretimescale",true,"oncomplete","hideMenuPause"));
 			
 			isPaused = false;
 		}

@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class Opponent : MonoBehaviour {
 	public Ball ball;
-	public float reach = 1.0f;
 
+	private float _reach = 1.0f;
 	private bool _myTurn;
 	private bool _bounced;
 	private float _lastVy;
@@ -36,7 +36,7 @@ public class Opponent : MonoBehaviour {
 		if (Random.value < 0.3f - 0.25f * Global.player2.acc) {
 			aim.z = Random.Range(1.8f, 2.3f);
 		}
-		shoot(aim);
+		shoot(aim, 0.55f);
 	}
 
 	public void win() {
@@ -68,7 +68,7 @@ public class Opponent : MonoBehaviour {
 				Vector2 gap = new Vector2(pos.x - transform.position.x, pos.z - transform.position.z);
 				// Weak stats err more: half of this chance it misses, half it hits out.
 				float error = 0.4f - 0.35f * (me.acc + me.speed) / 2f;
-				if (gap.magnitude <= reach && Random.value >= error / 2f) {
+				if (gap.magnitude <= _reach && Random.value >= error / 2f) {
 					hit(Random.value < error / 2f);
 				}
 			}
@@ -80,22 +80,28 @@ public class Opponent : MonoBehaviour {
 	private void hit(bool a_out) {
 		float risk = Global.player2.risk;
 		Vector3 aim = new Vector3(Random.Range(-1f, 1f) * (0.3f + 0.6f * risk), 0, Random.Range(0.8f, 1.6f + 0.6f * risk));
+		float over = 0.55f;
 		if (a_out) {
 			if (Random.value < 0.5f) {
 				aim.x = Mathf.Sign(aim.x) * Random.Range(1.15f, 1.5f);
 			} else {
 				aim.z = Random.Range(3.2f, 3.8f);
 			}
+		} else if (Random.value < 0.3f - 0.25f * Global.player2.acc) {
+			// Now and then, more often with weak stats, a high ball that drops just past the net and
+			// bounces up high there: the player can smash it.
+			aim.z = Random.Range(0.2f, 0.6f);
+			over = 2.0f;
 		}
-		shoot(aim);
+		shoot(aim, over);
 	}
 
 	/// <summary>
 	/// Sends the ball to land on the floor at a_aim after a whole number of physics steps, as
 	/// the engine steps it (velocity first, then position). The flight is lengthened until the
-	/// ball passes over the net with room to spare.
+	/// ball's centre passes over the net higher than a_over.
 	/// </summary>
-	private void shoot(Vector3 a_aim) {
+	private void shoot(Vector3 a_aim, float a_over) {
 		Vector3 pos = ball.transform.position;
 		Vector3 d = a_aim - pos;
 		d.y = 0;
@@ -107,7 +113,7 @@ public class Opponent : MonoBehaviour {
 		for (;; n++) {
 			vy = (rise + g * (n * n + n)) / (n * dt);
 			float k = -pos.z / d.z * n;
-			if (pos.y + vy * dt * k - g * (k * k + k) > 0.55f || n > 300) {
+			if (pos.y + vy * dt * k - g * (k * k + k) > a_over || n > 300) {
 				break;
 			}
 		}

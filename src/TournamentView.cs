@@ -62,6 +62,7 @@ public class TournamentView : View
         // round.
         if (winner != null)
         {
+            Global.player2 = winner.isUser ? tournament.getLastOpponent() : winner;
             showFinal(winner);
         }
         else if(tournament.currentRound == 1)

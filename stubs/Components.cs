@@ -53,10 +53,19 @@ namespace UnityEngine
 		public float time;
 		public bool loop;
 		public bool isPlaying { get; private set; }
-		static string Name(AudioClip c) { return c == null ? "(no clip)" : c.name; }
-		public void Play() { isPlaying = true; Engine.Report("Sound: " + Name(clip)); }
-		public void PlayDelayed(float delay) { isPlaying = true; Engine.Report("Sound: " + Name(clip) + " in " + delay + " s"); }
-		public void PlayOneShot(AudioClip c) { Engine.Report("Sound: " + Name(c)); }
+		// A sound is heard from the next frame on, and printed then; a muted game (AudioListener.volume
+		// 0 by then) prints nothing.
+		static void Say(AudioClip c, string after)
+		{
+			string line = "Sound: " + (c == null ? "(no clip)" : c.name) + after;
+			Engine.Later(() =>
+			{
+				if (AudioListener.volume > 0f) Engine.Report(line);
+			});
+		}
+		public void Play() { isPlaying = true; Say(clip, ""); }
+		public void PlayDelayed(float delay) { isPlaying = true; Say(clip, " in " + delay + " s"); }
+		public void PlayOneShot(AudioClip c) { Say(c, ""); }
 		public void Stop() { isPlaying = false; }
 	}
 
@@ -133,7 +142,11 @@ namespace UnityEngine
 	{
 		public AnimatorUpdateMode updateMode;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void SetTrigger(string name)
+		{
+			parameters[name] = true;
+			Engine.Report("Animator: trigger " + name);
+		}
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		internal override Component CloneComponent()
@@ -161,14 +174,24 @@ namespace UnityEngine
 		bool instanced;
 		public Material sharedMaterial
 		{
-			get { if (shared == null) shared = new Material { name = name }; return shared; }
-			set { shared = value; instanced = false; }
+			get
+			{
+				if (shared == null) shared = new Material { name = name };
+				return shared;
+			}
 		}
 		// Reading the material gives this renderer its own copy, as Unity does.
 		public Material material
 		{
-			get { if (!instanced) { shared = new Material(sharedMaterial); instanced = true; } return shared; }
-			set { shared = value; instanced = true; }
+			get
+			{
+				if (!instanced)
+				{
+					shared = new Material(sharedMaterial);
+					instanced = true;
+				}
+				return shared;
+			}
 		}
 	}
 	public class MeshRenderer : Renderer { }

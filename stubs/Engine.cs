@@ -18,7 +18,6 @@ namespace UnityEngine
 		static Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		static Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
 		static List<Tuple<MonoBehaviour, string, double>> invokes = new List<Tuple<MonoBehaviour, string, double>>();
-		static List<Tuple<double, Action>> scheduled = new List<Tuple<double, Action>>();
 		static List<Action> later = new List<Action>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<Tuple<string, bool>> pendingLoads = new List<Tuple<string, bool>>();
@@ -40,7 +39,6 @@ namespace UnityEngine
 			Reports.Add(line);
 		}
 		public static void Later(Action action) { later.Add(action); }
-		internal static void Schedule(double time, Action action) { scheduled.Add(Tuple.Create(time, action)); }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 		// What Resources.Load finds under a path: a prefab or another asset.
@@ -62,11 +60,26 @@ namespace UnityEngine
 		// Forgets every object, timer, log and setting: a fresh start of the program.
 		public static void Reset()
 		{
-			foreach (GameObject g in objects.ToArray()) if (!g.isAsset) g.destroyed = true;
-			objects.Clear(); assets.Clear(); placeholders.Clear(); invokes.Clear(); scheduled.Clear(); later.Clear();
-			coroutines.Clear(); pendingLoads.Clear(); keysUp.Clear(); Reports.Clear(); Errors.Clear();
-			quit = false; sceneName = ""; fixedAccum = 0; fixedSteps = 0;
-			Time.Reset(); PlayerPrefs.Reload(); Input.Reset(); AudioListener.volume = 1f;
+			foreach (GameObject g in objects)
+				if (!g.isAsset) g.destroyed = true;
+			objects.Clear();
+			assets.Clear();
+			placeholders.Clear();
+			invokes.Clear();
+			later.Clear();
+			coroutines.Clear();
+			pendingLoads.Clear();
+			keysUp.Clear();
+			Reports.Clear();
+			Errors.Clear();
+			quit = false;
+			sceneName = "";
+			fixedAccum = 0;
+			fixedSteps = 0;
+			Time.Reset();
+			PlayerPrefs.Reload();
+			Input.Reset();
+			AudioListener.volume = 1f;
 		}
 
 		// Sends a message to every script in the scene, as Unity does with OnApplicationPause.
@@ -104,7 +117,11 @@ namespace UnityEngine
 			Time.unscaledTime += Time.unscaledDeltaTime;
 			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (Action a in later.ToArray()) { later.Remove(a); Guard(a); }
+			foreach (Action a in later.ToArray())
+			{
+				later.Remove(a);
+				Guard(a);
+			}
 
 			StartNew();
 			fixedAccum += Time.deltaTime;
@@ -121,15 +138,15 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour mb in Running()) Call(mb, "Update");
 			ResumeCoroutines(false);
-			foreach (var inv in invokes.Where(i => i.Item3 <= Time.time + 1e-6).ToArray())
+			foreach (Tuple<MonoBehaviour, string, double> inv in invokes.ToArray())
 			{
-				if (!invokes.Remove(inv)) continue;
+				// An invoke cancelled by an earlier one this frame is gone from the list.
+				if (inv.Item3 > Time.time + 1e-6 || !invokes.Remove(inv)) continue;
 				if (inv.Item1) Call(inv.Item1, inv.Item2);
 			}
-			foreach (var s in scheduled.Where(i => i.Item1 <= Time.time).ToArray()) { scheduled.Remove(s); Guard(s.Item2); }
-			foreach (GameObject g in SceneObjects().Where(o => o.activeInHierarchy).ToArray())
-				foreach (ITicking t in g.components.OfType<ITicking>().ToArray()) Guard(t.Tick);
-			foreach (MonoBehaviour mb in Running()) Call(mb, "LateUpdate");
+			foreach (GameObject g in SceneObjects())
+				if (g.activeInHierarchy)
+					foreach (ITicking t in g.GetComponents<ITicking>()) Guard(t.Tick);
 			keysUp.Clear();
 			objects.RemoveAll(o => o.destroyed);
 			ProcessLoads();
@@ -151,7 +168,7 @@ namespace UnityEngine
 
 		static void StartNew()
 		{
-			foreach (MonoBehaviour mb in Running().Where(m => !m.started).ToArray())
+			foreach (MonoBehaviour mb in Running())
 			{
 				if (mb.started || !mb.isActiveAndEnabled) continue;
 				mb.started = true;
@@ -159,10 +176,14 @@ namespace UnityEngine
 			}
 		}
 
-		static MonoBehaviour[] Running()
+		static List<MonoBehaviour> Running()
 		{
-			return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>()
-				.Where(m => m.enabled && m.awake && !m.destroyed).ToArray();
+			List<MonoBehaviour> running = new List<MonoBehaviour>();
+			foreach (GameObject g in SceneObjects())
+				if (g.activeInHierarchy)
+					foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+						if (m.enabled && m.awake && !m.destroyed) running.Add(m);
+			return running;
 		}
 
 		static void ProcessLoads()
@@ -220,8 +241,7 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? null : new object[] { arg };
 			try
 			{
-				object result = m.Invoke(mb, args);
-				if (result is IEnumerator routine && m.ReturnType == typeof(IEnumerator)) StartCoroutine(mb, routine, method);
+				m.Invoke(mb, args);
 			}
 			catch (Exception e) { LogException(e); }
 			return true;
@@ -232,8 +252,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
-			Coroutine c = new Coroutine { owner = owner, method = method };
-			c.routines.Push(routine);
+			Coroutine c = new Coroutine { owner = owner, method = method, routine = routine };
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -248,25 +267,19 @@ namespace UnityEngine
 		{
 			c.wait = null;
 			c.waitUntil = Time.frameCount;
-			while (!c.done)
+			try
 			{
-				IEnumerator top = c.routines.Peek();
-				bool moved;
-				try { moved = top.MoveNext(); }
-				catch (Exception e) { LogException(e); c.done = true; break; }
-				if (!moved)
-				{
-					c.routines.Pop();
-					if (c.routines.Count == 0) c.done = true;
-					continue;
-				}
-				object current = top.Current;
-				if (current is IEnumerator nested) { c.routines.Push(nested); continue; }
-				c.wait = current;
-				if (current is WaitForSeconds w) c.waitUntil = Time.time + w.seconds;
-				else if (current is WaitForFixedUpdate) c.waitUntil = fixedSteps;
-				break;
+				c.done = !c.routine.MoveNext();
 			}
+			catch (Exception e)
+			{
+				LogException(e);
+				c.done = true;
+			}
+			if (c.done) return;
+			c.wait = c.routine.Current;
+			if (c.wait is WaitForSeconds w) c.waitUntil = Time.time + w.seconds;
+			else if (c.wait is WaitForFixedUpdate) c.waitUntil = fixedSteps;
 		}
 
 		static void ResumeCoroutines(bool fixedStep)
@@ -280,7 +293,6 @@ namespace UnityEngine
 				else if (fixedStep) ready = false;
 				else if (w is WaitForSeconds) ready = Time.time + 1e-6 >= c.waitUntil;
 				else if (w is AsyncOperation op) ready = op.isDone;
-				else if (w is Coroutine other) ready = other.done;
 				else ready = Time.frameCount > c.waitUntil;
 				if (ready) Step(c);
 				if (c.done) coroutines.Remove(c);
@@ -417,11 +429,11 @@ namespace UnityEngine
 		public static DeviceType deviceType = DeviceType.Handheld;
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum KeyCode { Escape }
+	public enum DeviceType { Handheld, Desktop }
+	public enum LogType { Error, Log }
+	public enum WrapMode { Once, Loop }
+	public enum AnimatorUpdateMode { UnscaledTime }
 
 	public class HideInInspector : Attribute { }
 	public class SerializeField : Attribute { }

@@ -25,11 +25,9 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && destroyed); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-		public static void Destroy(Object o) { Destroy(o, 0f); }
-		public static void Destroy(Object o, float t)
+		public static void Destroy(Object o)
 		{
 			if (IsNull(o)) return;
-			if (t > 0f) { Engine.Schedule(Time.time + t, () => Destroy(o)); return; }
 			if (o is GameObject go) go.DestroyTree();
 			else if (o is Component c) c.gameObject.RemoveComponent(c);
 			else o.destroyed = true;
@@ -44,22 +42,32 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject go) return go.Clone();
-			if (original is Component c) { GameObject clone = c.gameObject.Clone(); return clone.GetComponent(c.GetType()); }
 			return original;
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object o = Instantiate(original);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
+			GameObject go = o as GameObject;
+			if (go != null)
+			{
+				go.transform.position = position;
+				go.transform.rotation = rotation;
+			}
 			return o;
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			T[] found = FindObjectsOfType<T>();
+			if (found.Length == 0) return null;
+			return found[0];
+		}
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
+			List<T> found = new List<T>();
+			foreach (GameObject g in Engine.SceneObjects())
+				if (g.activeInHierarchy) found.AddRange(g.GetComponents<T>());
+			return found.ToArray();
 		}
 	}
 
@@ -96,7 +104,7 @@ namespace UnityEngine
 			bool wasActive = activeInHierarchy;
 			if (!value) foreach (GameObject g in Tree()) if (g.activeInHierarchy) g.OnDeactivate();
 			activeSelfValue = value;
-			if (!wasActive && activeInHierarchy) Engine.Activate(Tree().Where(g => g.activeInHierarchy));
+			if (!wasActive && activeInHierarchy) Engine.Activate(ActiveTree());
 		}
 
 		void OnDeactivate()
@@ -107,6 +115,14 @@ namespace UnityEngine
 				if (mb != null && mb.awake && mb.enabled) Engine.Call(mb, "OnDisable");
 				if (mb != null) Engine.StopCoroutines(mb, null);
 			}
+		}
+
+		internal List<GameObject> ActiveTree()
+		{
+			List<GameObject> active = new List<GameObject>();
+			foreach (GameObject g in Tree())
+				if (g.activeInHierarchy) active.Add(g);
+			return active;
 		}
 
 		internal IEnumerable<GameObject> Tree()
@@ -149,20 +165,30 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
-		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T GetComponent<T>()
 		{
-			if (!includeInactive && !activeInHierarchy) return new T[0];
-			return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			foreach (Component c in components)
+				if (c is T found) return found;
 			return default(T);
+		}
+		public T[] GetComponents<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (Component c in components)
+				if (c is T t) found.Add(t);
+			return found.ToArray();
+		}
+		public T GetComponentInChildren<T>()
+		{
+			T[] found = GetComponentsInChildren<T>();
+			if (found.Length == 0) return default(T);
+			return found[0];
+		}
+		public T[] GetComponentsInChildren<T>()
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject g in ActiveTree()) found.AddRange(g.GetComponents<T>());
+			return found.ToArray();
 		}
 
 		public void SendMessage(string method, object value)
@@ -173,14 +199,16 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject g in Engine.SceneObjects())
-				if (g.activeInHierarchy && (g.name == name || g.transform.PathMatches(name))) return g;
+				if (g.activeInHierarchy && g.name == name) return g;
 			return null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
-			return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+			List<GameObject> found = new List<GameObject>();
+			foreach (GameObject g in Engine.SceneObjects())
+				if (g.activeInHierarchy && g.tag == tag) found.Add(g);
+			return found.ToArray();
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
 		internal void DestroyTree()
 		{
@@ -188,11 +216,7 @@ namespace UnityEngine
 			foreach (GameObject g in Tree().ToArray())
 			{
 				if (g.activeInHierarchy) g.OnDeactivate();
-				foreach (Component c in g.components.ToArray())
-				{
-					if (c is MonoBehaviour mb && mb.awake) Engine.Call(mb, "OnDestroy");
-					c.destroyed = true;
-				}
+				foreach (Component c in g.components) c.destroyed = true;
 				g.destroyed = true;
 			}
 		}
@@ -208,7 +232,7 @@ namespace UnityEngine
 			clone.name = name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Value is Component comp && !(comp is Transform)) Remap(comp, map);
-			if (!was && clone.activeInHierarchy) Engine.Activate(clone.Tree().Where(g => g.activeInHierarchy));
+			if (!was && clone.activeInHierarchy) Engine.Activate(clone.ActiveTree());
 			return clone;
 		}
 
@@ -250,13 +274,12 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+		public override string name { get { return gameObject.name; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string method, object value = null) { gameObject.SendMessage(method, value); }
 		internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
 		internal virtual void ResetState() { }
@@ -335,25 +358,11 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public Transform Find(string path)
+		public Transform FindChild(string name)
 		{
-			Transform t = this;
-			foreach (string part in path.Split('/'))
-			{
-				t = t.children.FirstOrDefault(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public Transform FindChild(string path) { return Find(path); }
-		internal bool PathMatches(string path)
-		{
-			if (!path.Contains("/")) return false;
-			string[] parts = path.TrimStart('/').Split('/');
-			Transform t = this;
-			for (int i = parts.Length - 1; i >= 0; i--, t = t.parentValue)
-				if (t == null || t.name != parts[i]) return false;
-			return !path.StartsWith("/") || t == null;
+			foreach (Transform c in children)
+				if (c.name == name) return c;
+			return null;
 		}
 
 		public Vector3 position
@@ -367,7 +376,6 @@ namespace UnityEngine
 			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
@@ -396,7 +404,7 @@ namespace UnityEngine
 	public class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal Stack<IEnumerator> routines = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal string method;
 		internal object wait;
 		internal double waitUntil;

@@ -34,7 +34,6 @@ namespace UnityEngine
 		public bool isTrigger;
 		PhysicMaterial mat;
 		public PhysicMaterial material { get { return mat; } set { mat = value; } }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		public abstract Bounds bounds { get; }
 
 		internal Vector3 WorldCenter(Vector3 localCenter)
@@ -79,18 +78,13 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		internal Collider collider;
+		internal float distance;
+		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics
@@ -120,7 +114,6 @@ namespace UnityEngine
 		{
 			public Pair pair;
 			public Rigidbody body;
-			public Vector3 relativeVelocity;
 		}
 
 		// Pairs in contact / overlapping at the end of the last step, in the order they were found.
@@ -154,6 +147,14 @@ namespace UnityEngine
 		static float Comp(Vector3 v, int a) { return a == 0 ? v.x : a == 1 ? v.y : v.z; }
 		static Vector3 Axis(int a, float sign) { return a == 0 ? new Vector3(sign, 0, 0) : a == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign); }
 
+		// The point of a box nearest to p (p itself when it is inside).
+		static Vector3 Nearest(Shape box, Vector3 p)
+		{
+			Vector3 lo = box.c - box.e;
+			Vector3 hi = box.c + box.e;
+			return new Vector3(Mathf.Clamp(p.x, lo.x, hi.x), Mathf.Clamp(p.y, lo.y, hi.y), Mathf.Clamp(p.z, lo.z, hi.z));
+		}
+
 		// How far apart two shapes are: negative when they overlap (0 when they just touch).
 		static float Separation(Shape a, Shape b)
 		{
@@ -161,9 +162,7 @@ namespace UnityEngine
 			if (a.sphere || b.sphere)
 			{
 				Shape s = a.sphere ? a : b, box = a.sphere ? b : a;
-				Vector3 lo = box.c - box.e, hi = box.c + box.e;
-				Vector3 q = new Vector3(Mathf.Clamp(s.c.x, lo.x, hi.x), Mathf.Clamp(s.c.y, lo.y, hi.y), Mathf.Clamp(s.c.z, lo.z, hi.z));
-				float d = (s.c - q).magnitude;
+				float d = (s.c - Nearest(box, s.c)).magnitude;
 				if (d > 0) return d - s.r;
 				// The centre is inside the box: how deep, by the nearest face.
 				float inside = float.MaxValue;
@@ -187,6 +186,22 @@ namespace UnityEngine
 				normal = m > 1e-6f ? d / m : (prev - b.c).sqrMagnitude > 1e-12f ? (prev - b.c).normalized : Vector3.up;
 				depth = a.r + b.r - m;
 				return;
+			}
+			if (a.sphere != b.sphere)
+			{
+				// A sphere whose centre is outside the box touches it at the box's nearest point (a
+				// face, an edge or a corner) and is pushed along the line from there to its centre,
+				// so a ball that clips the net's top edge goes on over it.
+				Shape s = a.sphere ? a : b, box = a.sphere ? b : a;
+				Vector3 d = s.c - Nearest(box, s.c);
+				float m = d.magnitude;
+				if (m > 1e-6f)
+				{
+					if (!a.sphere) d = -d;
+					normal = d / m;
+					depth = s.r - m;
+					return;
+				}
 			}
 			int best = -1; float bestDepth = float.MaxValue, bestSign = 1;
 			for (int pass = 0; pass < 2 && best < 0; pass++)
@@ -268,20 +283,21 @@ namespace UnityEngine
 			{
 				Rigidbody rb = bodies[bi];
 				List<Collider> own = parts[rb];
-				List<Collider> solids = own.Where(c => !c.isTrigger).ToList();
+				List<Collider> solids = new List<Collider>();
+				foreach (Collider c in own)
+					if (!c.isTrigger) solids.Add(c);
 				// Colliders this body meets: not its own, and not those of a moving body already handled
 				// this step (that body has met this one already).
-				List<Collider> others = all.Where(c =>
+				List<Collider> others = new List<Collider>();
+				foreach (Collider c in all)
 				{
-					if (owner.TryGetValue(c, out Rigidbody o))
-					{
-						if (ReferenceEquals(o, rb)) return false;
-						if (!o.isKinematic && bodies.IndexOf(o) < bi) return false;
-					}
-					return true;
-				}).ToList();
+					Rigidbody o;
+					if (owner.TryGetValue(c, out o) && (ReferenceEquals(o, rb) || (!o.isKinematic && bodies.IndexOf(o) < bi))) continue;
+					others.Add(c);
+				}
 
-				Dictionary<Pair, Vector3> hitVelocity = new Dictionary<Pair, Vector3>();
+				// The pairs that met while the body moved this step.
+				HashSet<Pair> hit = new HashSet<Pair>();
 				if (!rb.isKinematic)
 				{
 					if (rb.useGravity) rb.velocity += gravity * dt;
@@ -313,8 +329,7 @@ namespace UnityEngine
 								owner.TryGetValue(other, out ob);
 								Vector3 otherVel = ob != null ? ob.velocity : Vector3.zero;
 								Vector3 rel = rb.velocity - otherVel;
-								Pair p = new Pair(mine, other);
-								if (!hitVelocity.ContainsKey(p)) hitVelocity[p] = rel;
+								hit.Add(new Pair(mine, other));
 								float vn = Vector3.Dot(rel, normal);
 								if (vn >= 0) continue;
 								float e = Bounciness(mine, other);
@@ -350,12 +365,9 @@ namespace UnityEngine
 						{
 							if (sep < 0 && insideSet.Add(p)) inside.Add(new Contact { pair = p, body = rb });
 						}
-						else if (!rb.isKinematic && (hitVelocity.ContainsKey(p) || (sep < ContactMargin && wasTouching.Contains(p))) && touchingSet.Add(p))
+						else if (!rb.isKinematic && (hit.Contains(p) || (sep < ContactMargin && wasTouching.Contains(p))) && touchingSet.Add(p))
 						{
-							Rigidbody ob;
-							owner.TryGetValue(other, out ob);
-							Vector3 rel = hitVelocity.TryGetValue(p, out Vector3 hv) ? hv : rb.velocity - (ob != null ? ob.velocity : Vector3.zero);
-							touching.Add(new Contact { pair = p, body = rb, relativeVelocity = rel });
+							touching.Add(new Contact { pair = p, body = rb });
 						}
 					}
 			}
@@ -376,12 +388,9 @@ namespace UnityEngine
 			foreach (Contact c in wereInside)
 				if (!insideSet.Contains(c.pair) && Alive(c)) SendTrigger(c, "OnTriggerExit");
 
-			List<Contact> was = contacts;
 			contacts = touching;
 			foreach (Contact c in touching)
 				SendCollision(c, wasTouching.Contains(c.pair) ? "OnCollisionStay" : "OnCollisionEnter");
-			foreach (Contact c in was)
-				if (!touchingSet.Contains(c.pair) && Alive(c)) SendCollision(c, "OnCollisionExit");
 		}
 
 		// Both colliders still in the scene and enabled (a disabled or removed one ends its pairs silently).
@@ -398,38 +407,35 @@ namespace UnityEngine
 		static void SendCollision(Contact c, string message)
 		{
 			if (!Alive(c)) return;
-			Collider other = c.pair.other;
-			c.body.gameObject.SendMessage(message, new Collision
-			{
-				gameObject = other.gameObject, collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = c.relativeVelocity
-			});
+			GameObject other = c.pair.other.gameObject;
+			c.body.gameObject.SendMessage(message, new Collision { gameObject = other });
 			if (!Alive(c)) return;
-			if (!ReferenceEquals(other.gameObject, c.body.gameObject))
-				other.gameObject.SendMessage(message, new Collision
-				{
-					gameObject = c.body.gameObject, collider = c.pair.body, rigidbody = c.body, relativeVelocity = c.relativeVelocity
-				});
+			if (!ReferenceEquals(other, c.body.gameObject)) other.SendMessage(message, new Collision { gameObject = c.body.gameObject });
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity); }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
+		// Every collider the ray crosses, nearest first.
+		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (GameObject g in Engine.SceneObjects())
 			{
 				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.components)
-					if (c is Collider col && col.Live && Cast(ray, ShapeOf(col), out float dist, out Vector3 normal) && dist <= maxDistance)
-						hits.Add(new RaycastHit { collider = col, distance = dist, point = ray.GetPoint(dist), normal = normal });
+				{
+					if (!(c is Collider col) || !col.Live || !Cast(ray, ShapeOf(col), out float dist)) continue;
+					int at = hits.Count;
+					while (at > 0 && hits[at - 1].distance > dist) at--;
+					hits.Insert(at, new RaycastHit { collider = col, distance = dist });
+				}
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hits.ToArray();
 		}
 
 		// Where a ray enters a shape. A ray that starts inside a shape does not hit it, as in Unity.
-		static bool Cast(Ray ray, Shape s, out float dist, out Vector3 normal)
+		static bool Cast(Ray ray, Shape s, out float dist)
 		{
 			Vector3 o = ray.origin, d = ray.direction;
-			dist = 0; normal = Vector3.zero;
+			dist = 0;
 			if (s.sphere)
 			{
 				Vector3 m = o - s.c;
@@ -438,11 +444,10 @@ namespace UnityEngine
 				float disc = b * b - c;
 				if (b > 0 || disc < 0) return false;
 				dist = -b - (float)Math.Sqrt(disc);
-				normal = (ray.GetPoint(dist) - s.c).normalized;
 				return true;
 			}
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-			int axis = -1; float sign = 0;
+			int axis = -1;
 			for (int i = 0; i < 3; i++)
 			{
 				float oi = Comp(o, i), di = Comp(d, i), lo = Comp(s.c, i) - Comp(s.e, i), hi = Comp(s.c, i) + Comp(s.e, i);
@@ -453,12 +458,15 @@ namespace UnityEngine
 				}
 				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
 				float near = Math.Min(t1, t2), far = Math.Max(t1, t2);
-				if (near > tmin) { tmin = near; axis = i; sign = di > 0 ? -1 : 1; }
+				if (near > tmin)
+				{
+					tmin = near;
+					axis = i;
+				}
 				if (far < tmax) tmax = far;
 			}
 			if (axis < 0 || tmin > tmax || tmin < 0) return false;
 			dist = tmin;
-			normal = Axis(axis, sign);
 			return true;
 		}
 	}

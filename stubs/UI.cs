@@ -56,11 +56,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-	public class EventSystem : MonoBehaviour
-	{
-		public static EventSystem current;
-		internal void OnEnable() { current = this; }
-	}
+	public class EventSystem : MonoBehaviour { }
 
 	public class PhysicsRaycaster : Behaviour { }
 
@@ -70,6 +66,5 @@ namespace UnityEngine.EventSystems
 	{
 		public Vector2 position;
 		public Vector2 delta;
-		public Vector2 pressPosition;
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	// Every ease name the game uses. Easing is linear whatever the name (strings are accepted too).
-	public enum EaseType { linear, easeInSine, easeOutSine, easeInOutSine, easeOutQuad, easeInBack, easeOutBack, easeInOutBack, easeOutBounce }
+	public enum EaseType { easeInSine, easeOutSine, easeInOutSine, easeOutQuad, easeInBack, easeOutBack, easeInOutBack, easeOutBounce }
 
 	enum Kind { Value, Move, Scale, Rotate }
 
@@ -31,8 +31,6 @@ public class iTween : MonoBehaviour
 	public static Hashtable Hash(params object[] args)
 	{
 		Hashtable h = new Hashtable();
-		if (args == null) return h;
-		if (args.Length % 2 != 0) throw new ArgumentException("iTween.Hash needs key/value pairs");
 		for (int i = 0; i < args.Length; i += 2) h[args[i]] = args[i + 1];
 		return h;
 	}
@@ -102,8 +100,7 @@ public class iTween : MonoBehaviour
 		if (kind == Kind.Move && Has("path"))
 		{
 			List<Vector3> points = new List<Vector3>();
-			bool fromHere = !Has("movetopath") || Convert.ToBoolean(Get("movetopath"));
-			if (fromHere) points.Add(startVec);
+			points.Add(startVec);
 			points.AddRange((Vector3[])Get("path"));
 			path = points.ToArray();
 			pathLengths = new float[path.Length];
@@ -133,7 +130,7 @@ public class iTween : MonoBehaviour
 		{
 			case Kind.Move: return local ? transform.localPosition : transform.position;
 			case Kind.Scale: return transform.localScale;
-			default: return local ? transform.localEulerAngles : transform.eulerAngles;
+			default: return transform.eulerAngles;
 		}
 	}
 
@@ -228,7 +225,7 @@ public class iTween : MonoBehaviour
 		if (kind == Kind.Rotate)
 		{
 			Vector3 e = new Vector3(ax ? v.x : startVec.x, ay ? v.y : startVec.y, az ? v.z : startVec.z);
-			if (local) transform.localEulerAngles = e; else transform.eulerAngles = e;
+			transform.eulerAngles = e;
 			return;
 		}
 		Vector3 c = Current();

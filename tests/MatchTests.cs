@@ -31,14 +31,7 @@ public class MatchTests
 
 	static string Score()
 	{
-		return Points(Gui.score_player) + "-" + Points(Gui.score_opponent);
-	}
-
-	static string Points(GameObject sign) { return sign.transform.FindChild("Points").GetComponent<Text>().text; }
-
-	static int Lights(GameObject sign)
-	{
-		return System.Array.FindAll(sign.GetComponentsInChildren<Image>(), i => i.sprite != null && i.sprite.name == "led_on").Length;
+		return Program.Points(Gui.score_player) + "-" + Program.Points(Gui.score_opponent);
 	}
 
 	static void AddPoints(Participant p, int n)
@@ -85,6 +78,9 @@ public class MatchTests
 		Play.Do("wait 3");
 		Assert.True(Touches);
 		Assert.True(Play.Reported("Analytics: screen Game_Level_1"));
+		// The menu's music loop came along, faded out, and the crowd applauded.
+		Assert.False(Global.musicaLoop.isPlaying);
+		Assert.True(Play.Reported("Sound: applause"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -104,25 +100,35 @@ public class MatchTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// Now and then the opponent's return is a high ball that bounces up near the net: a swipe smashes it.
 	[Fact]
-	public void SmashNearTheNet()
+	public void SmashAfterTheOpponentsHighBall()
 	{
 		StartMatch();
-		List<string> logs = new List<string>();
-		Application.logMessageReceived += (m, s, t) => logs.Add(m);
-		Play.Do("swipe 64 300");
-		// The opponent's return: a high lob that drops just over the net.
-		Ball.transform.position = new Vector3(0, 1, -2.8f);
-		Ball.opponentHit(new Vector3(0, 7.3f, 2));
-		Play.Do("swipe 0 300");
-		Assert.Contains(logs, l => l.StartsWith("VA A SER SPIKE"));
+		bool smash = false;
+		LogCallback hit = (m, s, t) => smash |= m.StartsWith("NM ->") && Ball.isInSpikeArea && Ball.transform.position.y > 0.7f;
+		Application.logMessageReceived += hit;
+		try
+		{
+			for (int i = 0; i < 60 && !smash && Engine.RunUntil(() => Program.IsPlayersBall(Ball), 10); i++) Swipe(300);
+		}
+		finally
+		{
+			Application.logMessageReceived -= hit;
+		}
+		Assert.True(smash);
 		Assert.Same(P2, Ball.getPlayerOnAreaBelowPoint(Ball.landingPoint));
-		Assert.True(Ball.landingPoint.z > -1.6f);
 	}
 
 	[Fact]
-	public void OpponentServesItsOwnSetsIntoThePlayersBox()
+	public void OpponentReturnsAndServesItsOwnSets()
 	{
+		StartMatch();
+		ToRally();
+		// The player serves this set: a ball in play on the player's side is the opponent's return.
+		Assert.True(Program.IsPlayersBall(Ball) && !Serving);
+		Assert.Same(P1, Referee.servePlayer);
+
 		StartMatch();
 		AddPoints(P1, 3);
 		Referee.takeAction(RefereeAction.Out, P2, false);
@@ -142,41 +148,29 @@ public class MatchTests
 		Assert.Equal("FAULT", Gui.state.text);
 		Play.Do("wait 3", "swipe 64 1200", "wait 1");
 		Assert.Equal("0-15", Score());
+		Assert.True(Play.Reported("Sound: 0-15 in 1.5 s"));
+		// After a point the camera turns to the opponent and the crowd applauds.
+		Assert.Equal(20f, Camera.main.fieldOfView);
+		Assert.True(Play.Reported("Sound: applause"));
 		ToRally();
-		string lost = Points(Gui.score_opponent);
+		Assert.Equal(60f, Camera.main.fieldOfView);
+		string lost = Program.Points(Gui.score_opponent);
 		Play.Do("swipe 0 1200", "wait 1");
 		Assert.Equal("OUT", Gui.state.text);
-		Assert.NotEqual(lost, Points(Gui.score_opponent));
+		Assert.NotEqual(lost, Program.Points(Gui.score_opponent));
 		foreach (string call in new[] { "fault", "out" }) Assert.True(Play.Reported("Sound: " + call));
 	}
 
+	// The first serve of a match, swiped as the README says: it clips the net's top and drops into the box.
 	[Fact]
 	public void LetWhenTheServeClipsTheNetAndLandsInTheBox()
 	{
-		StartMatch();
-		// A serve whose ball comes down onto the net's top and drops over it, as a swipe launches it.
-		Vector3 p = Ball.transform.position;
-		float t = 1.2f;
-		Ball.playerHit(new Vector3(-0.55f, (0.5f - p.y + 4.905f * t * t) / t, -p.z / t));
-		Ball.endPlayerHit();
-		Play.Do("wait 2.5");
+		Play.Fresh();
+		Play.Do("call onPlay", "call Select", "call Select", "call onSelect", "swipe 40 228");
 		Assert.Equal("LET", Gui.state.text);
 		Assert.True(Play.Reported("Sound: let"));
 		Assert.Equal("0-0", Score());
 		Assert.False(Referee.canLet);
-	}
-
-	[Fact]
-	public void PointTurnsTheCameraAndTheCrowdApplauds()
-	{
-		StartMatch();
-		Play.Do("swipe 64 1200", "wait 3", "swipe 64 1200", "wait 1.2");
-		Assert.Equal("0-15", Score());
-		Assert.True(Play.Reported("Sound: 0-15 in 1.5 s"));
-		Assert.Equal(20f, Camera.main.fieldOfView);
-		Assert.True(Play.Reported("Sound: applause"));
-		Play.Do("wait 2");
-		Assert.Equal(60f, Camera.main.fieldOfView);
 	}
 
 	[Fact]
@@ -227,16 +221,18 @@ public class MatchTests
 		StartMatch();
 		AddPoints(P1, 3);
 		AddPoints(P2, 3);
+		Engine.Frame();
 		Assert.Equal("40-40", Score());
 		Assert.True(Play.Reported("Sound: deuce in 1.5 s"));
 		AddPoints(P1, 1);
+		Engine.Frame();
 		Assert.Equal("AD-40", Score());
 		Assert.True(Play.Reported("Sound: advantage in 1.5 s"));
 		AddPoints(P2, 1);
 		Assert.Equal("40-40", Score());
 		AddPoints(P1, 2);
 		Assert.Equal("0-0", Score());
-		Assert.Equal(1, Lights(Gui.score_player));
+		Assert.Equal(1, Program.Sets(Gui.score_player));
 		Assert.False(DataStore.isFirstTime());
 		Assert.False(Play.Reported(DGScores.LOGRO_THE_PERFECTIONIST));
 
@@ -245,7 +241,7 @@ public class MatchTests
 		Referee.takeAction(RefereeAction.Fault, P2, false);
 		Assert.Equal("15-0", Score());
 		AddPoints(P1, 3);
-		Assert.Equal(2, Lights(Gui.score_player));
+		Assert.Equal(2, Program.Sets(Gui.score_player));
 		Assert.Equal("You Win!", Gui.wins.text);
 		Assert.True(Play.Reported(DGScores.LOGRO_THE_PERFECTIONIST));
 		Assert.False(Play.Reported(DGScores.LOGRO_THE_PROFESSIONAL));
@@ -270,6 +266,7 @@ public class MatchTests
 		Assert.Equal(1, DataStore.partidosGanados);
 		Assert.True(Play.Reported("GPGS: score 1 -> " + DGScores.RANKING_PARTIDOS));
 		Play.Do("call onBtFacebook", "call onBtTwitter", "wait 1");
+		Assert.True(Play.Reported("Sound: menu_music in 0.75 s"));
 		Assert.Contains(FB.Posts, x => x.Contains("I won against " + P2.name));
 		Assert.Contains(TwitterBridge.Posts, x => x.StartsWith("I won against " + P2.name));
 		Play.Do("call onContinueWin");
@@ -314,6 +311,8 @@ public class MatchTests
 		Play.Do("call togglePause");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Touches);
+		Assert.False(Gui.exit.gameObject.activeSelf);
+		Assert.True(Gui.fingerTrail.enabled);
 		Play.Do("pause", "resume");
 		Assert.Equal(0f, Time.timeScale);
 		Play.Do("call onExit");

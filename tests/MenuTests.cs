@@ -15,7 +15,7 @@ public class MenuTests
 		Assert.False(Menu.Loader.activeSelf);
 		Assert.Equal(0f, Menu.Loader.GetComponent<CanvasGroup>().alpha);
 		Assert.True(Play.Reported("Ads: showing ad"));
-		Assert.Equal(Global.adSize, GameObject.FindWithTag("Ad").GetComponent<RectTransform>().offsetMin.y);
+		Assert.Equal(Global.adSize, GameObject.FindGameObjectsWithTag("Ad")[0].GetComponent<RectTransform>().offsetMin.y);
 		Assert.Equal("boton_sonido_off", Menu.button_options.GetComponent<Image>().sprite.name);
 
 		Menu.screenManager.changeLevel("menu_main");
@@ -41,6 +41,7 @@ public class MenuTests
 		DataStore.setSavedLevel(2);
 		Play.Do("call onPlay");
 		Assert.True(Menu.canvas.GetComponent<Animator>().GetBool("Continue"));
+		Assert.True(Play.Reported("Animator: trigger Continue"));
 		Assert.Equal("menu_main", Application.loadedLevelName);
 	}
 
@@ -53,7 +54,8 @@ public class MenuTests
 		Play.Restart();
 		Assert.True(DataStore.isMuted());
 		Assert.Equal(0f, AudioListener.volume);
-		Assert.Equal("boton_sonido_on", Menu.button_options.GetComponent<Image>().sprite.name);
+		Assert.False(Play.Reported("Sound: menu_music"));
+		Assert.Contains("Image Sound: boton_sonido_on", Play.Look());
 		Play.Do("call changeAudioSettings");
 		Assert.Equal(1f, AudioListener.volume);
 	}
@@ -85,11 +87,18 @@ public class MenuTests
 	public void LeaderboardsAndAchievementsSignInFirst()
 	{
 		Play.Fresh();
-		GoogleGPGS.Instance().SubmitScore(DGScores.RANKING_PARTIDOS, 4);
-		Play.Do("call onBtRanking", "call onBtLogros");
 		Assert.True(GoogleGPGS.Instance().IsUserLoggedIn());
-		Assert.True(Play.Reported("GPGS: leaderboards: " + DGScores.RANKING_PARTIDOS + " 4"));
-		Assert.True(Play.Reported("GPGS: achievements"));
+		GoogleGPGS.Reset();
+		Program.Call("onBtRanking", null);
+		Assert.False(Play.Reported("GPGS: leaderboards"));
+		Engine.Run(0.1f);
+		Assert.True(Global.mScores.loggedIn);
+		Assert.True(Play.Reported("GPGS: leaderboards: (none)"));
+
+		GoogleGPGS.Reset();
+		Play.Do("call onBtLogros");
+		Assert.True(Play.Reported("GPGS: achievements: (none)"));
+		Assert.Single(Engine.Reports.FindAll(r => r.StartsWith("GPGS: leaderboards")));
 	}
 
 	[Fact]

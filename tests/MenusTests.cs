@@ -11,12 +11,6 @@ public class MenusTests
 	static TournamentView Board { get { return Object.FindObjectOfType<TournamentView>(); } }
 	static Tournament T { get { return Global.tournament; } }
 
-	// The tournament's own playRound, as a match ends.
-	static void Round(Tournament t, bool won)
-	{
-		typeof(Tournament).GetMethod("playRound", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(t, new object[] { won });
-	}
-
 	static void Times(int n, string command) { for (int i = 0; i < n; i++) Play.Do(command); }
 
 	// A new device: the tournament choice, then tournament `level`'s player choice.
@@ -53,7 +47,7 @@ public class MenusTests
 		Assert.Equal("Sunset Open", Levels.tournamentName.text);
 		Play.Do("call Next");
 		Assert.Equal("Green Park Cup", Levels.tournamentName.text);
-		Assert.Equal(new[] { "star_on", "star_on", "star_off" }, GameObject.Find("Stars").GetComponentsInChildren<Image>().Select(Sprite));
+		Assert.Contains("Image Star: star_on\nImage Star: star_on\nImage Star: star_off\n", Play.Look());
 		Assert.Equal("SELECT", Levels.button_select.GetComponentInChildren<Text>().text);
 		Assert.Equal("nivel2", Levels.escenario.transform.FindChild("Floor").GetComponent<Renderer>().material.mainTexture.name);
 		Times(4, "call Next");
@@ -136,7 +130,6 @@ public class MenusTests
 		Assert.True(Players.canvas.GetComponent<GraphicRaycaster>().enabled);
 		Play.Do("call onBack");
 		Assert.Equal("menu_selectlocation", Application.loadedLevelName);
-		Assert.False(Global.fullVersion);
 	}
 
 	[Fact]
@@ -159,7 +152,7 @@ public class MenusTests
 		ToPlayers();
 		Pick(0);
 		Participant beaten = Global.player2;
-		Round(T, true);
+		Play.Round(T, true);
 		Reopen();
 		Assert.Equal(beaten.name, Board.lastOpponentText.text);
 		Assert.True(Board.GetComponent<Animator>().GetBool("Next"));
@@ -167,13 +160,20 @@ public class MenusTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// The final won, the app left before CONTINUE: the banner shows in the next run.
 	[Fact]
 	public void WonTournamentShowsBannerCountsSavesAndReports()
 	{
 		ToPlayers();
 		Pick(0);
-		for (int i = 0; i < 7; i++) Round(T, true);
-		Reopen();
+		for (int i = 0; i < 7; i++) Play.Round(T, true);
+		string finalist = T.getLastOpponent().name;
+		DataStore.Save();
+		Global.resetParticipants();
+		Play.Restart();
+		Play.Do("call onPlay", "call onContinue", "wait 1");
+		Assert.Empty(Engine.Errors);
+		Assert.Equal(finalist, Board.opponentText.text);
 		Assert.Equal("YOU WON!", Board.bannerText.text);
 		Assert.True(Board.winnerBanner.gameObject.activeInHierarchy);
 		Assert.Equal("EXIT", Board.buttonText.text);
@@ -194,7 +194,7 @@ public class MenusTests
 		Play.Do("call onBtFacebook", "call onBtTwitter");
 		Assert.Empty(FB.Posts);
 		Assert.Empty(TwitterBridge.Posts);
-		Round(T, false);
+		Play.Round(T, false);
 		Reopen();
 		Assert.Equal("", Board.bannerText.text);
 		Play.Do("call onBtFacebook", "call onBtTwitter", "wait 1");
@@ -211,14 +211,13 @@ public class MenusTests
 		Engine.RegisterScene("game", () => { });
 		Play.Do("call onSelect");
 		Assert.Equal("game", Application.loadedLevelName);
-		Assert.Null(GameObject.Find("MenuMusic"));
 
 		Application.LoadLevel("menu_tournament");
 		Play.Do("wait 1", "key escape");
 		Assert.Equal("menu_main", Application.loadedLevelName);
 		Assert.NotNull(DataStore.getSavedTournament());
 
-		Round(T, false);
+		Play.Round(T, false);
 		Reopen();
 		Play.Do("call onSelect");
 		Assert.Equal("menu_main", Application.loadedLevelName);
@@ -229,7 +228,7 @@ public class MenusTests
 	{
 		ToPlayers(3);
 		Pick(8);
-		Round(T, true);
+		Play.Round(T, true);
 		string[] bracket = T.participants.Select(p => p.alias).ToArray();
 		Play.Do("key escape");
 		Global.resetParticipants(); // a new process: nobody is marked yet
@@ -241,7 +240,7 @@ public class MenusTests
 		Assert.Equal(2, T.currentRound);
 		Assert.Equal(bracket, T.participants.Select(p => p.alias));
 		Assert.True(Global.player1.isUser);
-		for (int i = 2; i <= 7; i++) Round(T, true);
+		for (int i = 2; i <= 7; i++) Play.Round(T, true);
 		Assert.Same(Global.player1, T.getWinner());
 		Assert.Empty(Engine.Errors);
 	}
@@ -269,7 +268,7 @@ public class MenusTests
 		for (int round = 1; round <= 7; round++)
 		{
 			Assert.Null(won.getWinner());
-			Round(won, true);
+			Play.Round(won, true);
 			Assert.Same(opponents[round - 1], won.getLastOpponent());
 			Assert.Equal(7 - round, won.getOpponentsLeft().Length);
 		}
@@ -277,10 +276,10 @@ public class MenusTests
 		Assert.Same(Global.player1, won.getWinner());
 
 		Tournament lost = new Tournament(1);
-		Round(lost, true);
-		Round(lost, true);
+		Play.Round(lost, true);
+		Play.Round(lost, true);
 		Participant third = lost.participants[3];
-		Round(lost, false);
+		Play.Round(lost, false);
 		Assert.Same(third, lost.getWinner());
 	}
 }

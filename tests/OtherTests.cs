@@ -124,7 +124,7 @@ public class OtherTests
 	public void LimitTurnsTheBallBackAndTheCrowdJumpsOnApplauseThenSettles()
 	{
 		Play.Fresh();
-		Play.Do("call onPlay", "call Select", "call Select", "call onSelect", "wait 5");
+		Play.Do("call onPlay", "call Select", "call Select", "call onSelect", "wait 7");
 		Transform[] fingers = Object.FindObjectsOfType<AudienceFinger>().Select(f => f.transform).ToArray();
 		float[] rest = fingers.Select(f => f.position.y).ToArray();
 		System.Func<bool> jumping = () => Enumerable.Range(0, fingers.Length).Any(i => fingers[i].position.y != rest[i]);
@@ -187,6 +187,7 @@ public class OtherTests
 		AudioSource source = cam.gameObject.AddComponent<AudioSource>();
 		List<AudioClip> clips = new List<AudioClip> { new AudioClip { name = "a" }, new AudioClip { name = "b" } };
 		for (int i = 0; i < 40; i++) source.PlayRandom(clips);
+		Engine.Frame();
 		Assert.True(Play.Reported("Sound: a") && Play.Reported("Sound: b"));
 		Assert.Contains(source.clip, clips);
 		Assert.ThrowsAny<System.ArgumentException>(() => source.PlayRandom(new List<AudioClip>()));

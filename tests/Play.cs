@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -45,5 +46,22 @@ public static class Play
 	public static bool Reported(string text)
 	{
 		return Engine.Reports.Exists(r => r.Contains(text));
+	}
+
+	// What `look` prints.
+	public static string Look()
+	{
+		StringWriter shown = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(shown);
+		Program.Look();
+		Console.SetOut(console);
+		return shown.ToString();
+	}
+
+	// The tournament's own playRound, as a match ends.
+	public static void Round(Tournament t, bool won)
+	{
+		typeof(Tournament).GetMethod("playRound", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(t, new object[] { won });
 	}
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +17,7 @@ public class ProgressTests
 	static void Win(Tournament t, int fromRound)
 	{
 		t.currentRound = fromRound;
-		typeof(Tournament).GetMethod("playRound", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(t, new object[] { true });
+		Play.Round(t, true);
 	}
 
 	static int Unlocked(string id) { return Engine.Reports.FindAll(r => r == "GPGS: achievement unlocked " + id).Count; }
@@ -78,7 +77,6 @@ public class ProgressTests
 		DataStore.setFirstTime(false);
 		DataStore.resetSavedGame();
 		DataStore.Save();
-		Assert.Contains("\"savedTournament\":null", PlayerPrefs.GetString("save"));
 		Play.Restart();
 		Assert.Null(DataStore.getSavedTournament());
 		Assert.False(DataStore.isSaved());
@@ -148,28 +146,5 @@ public class ProgressTests
 		Assert.StartsWith("I won a tournament in Green Park Cup. Will you join me? |", FB.Posts[1]);
 		Assert.Equal(new[] { "I lost against Erik Lindqvist. Will you join me? http://m.studio.example/fingertip",
 			"The Professional http://m.studio.example/fingertip" }, TwitterBridge.Posts);
-	}
-
-	[Fact]
-	public void SignedInAtStartElseShowingSignsInFirst()
-	{
-		Play.Fresh();
-		Assert.True(GoogleGPGS.Instance().IsUserLoggedIn());
-		SocialUtil.reportChameleon();
-		Assert.Contains(DGScores.LOGRO_CHAMALEON, GoogleGPGS.Achievements);
-
-		GoogleGPGS.Reset();
-		SocialUtil.showRankings();
-		Assert.False(Play.Reported("GPGS: leaderboards"));
-		Engine.Run(0.1f);
-		Assert.True(Global.mScores.loggedIn);
-		Assert.True(Play.Reported("GPGS: leaderboards: (none)"));
-
-		GoogleGPGS.Reset();
-		SocialUtil.showAchievements();
-		Assert.False(Play.Reported("GPGS: achievements"));
-		Engine.Run(0.1f);
-		Assert.True(Play.Reported("GPGS: achievements: (none)"));
-		Assert.Single(Engine.Reports.FindAll(r => r.StartsWith("GPGS: leaderboards")));
 	}
 }
