@@ -413,7 +413,7 @@ public class BallState
                 referee.takeAction(RefereeAction.Fault, responsiblePlayer, false);
                 return;
             }
-            ballStay = float.MinValue;
+            ballStay = 0;
             // A good serve now waits on the receiver; isAce stays true until the receiver's side
             // is seen to take the ball.
             responsiblePlayer = referee.getOtherPlayer(responsiblePlayer);

@@ -93,6 +93,7 @@ public class Player : MonoBehaviour {
 		TutorialBall.GetComponent<Rigidbody>().velocity = new Vector3(_serveRightSide?1.52f:tutorialSpeed.x, 2.15f, -10.10f);
 
 		Tutorial.SetActive(true);
+		StopCoroutine("updateTutorial");
 		StartCoroutine("updateTutorial");
 
 		// Restarts itself every 2 seconds until finishTutorial cancels it.

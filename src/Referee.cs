@@ -74,7 +74,8 @@ public class Referee : MonoBehaviour
         {
             perfectAceSet = false;
         }
-		// The ball is locked on every call, and the serve Invoke below reopens play 3 s later.
+		// The ball is locked on every call, and the serve Invoke below reopens play 3 s later,
+		// unless the point ended the match.
 		ball.lockBall();
 		
 		if (a_action == RefereeAction.Out || a_action == RefereeAction.In)
@@ -125,7 +126,10 @@ public class Referee : MonoBehaviour
         AudioSource audioSource = GetComponent<AudioSource>();
         audioSource.PlayOneShot(actionAudios[a_action]);
 		
-        Invoke("serve", 3f);
+        if (player1SetPoints < 2 && player2SetPoints < 2)
+        {
+            Invoke("serve", 3f);
+        }
 	}
 	
 	public Participant getOtherPlayer(Participant a_player)

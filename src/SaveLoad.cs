@@ -28,9 +28,10 @@ public static class SaveLoad {
             // The binder limits deserialization to the listed types. Any other type in the file
             // throws SerializationException.
             bf.Binder = new SavedGamesBinder();
-            FileStream file = File.Open(Application.persistentDataPath + "/savedGames.gd", FileMode.Open);
-            SaveLoad.savedGames = (List<Game>)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(Application.persistentDataPath + "/savedGames.gd", FileMode.Open))
+            {
+                SaveLoad.savedGames = (List<Game>)bf.Deserialize(file);
+            }
         }
 
     }

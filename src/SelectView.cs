@@ -32,7 +32,7 @@ public class SelectView : View
 	
 	private IEnumerator UpdateShake(Transform tr)
 	{
-		float _shakeButtonTtl = 0.0f;
+		float _shakeButtonTtl = 0.5f;
 		float _shakeButtonA = 0.0f;
 		
 		while(_shakeButtonTtl > 0)

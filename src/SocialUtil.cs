@@ -16,7 +16,7 @@ public class SocialUtil
 	public static void postMatch(Network net, int playerPoints, int opponentPoints)
 	{
 		string title = "Fingertip Tennis";
-		string description = "I won a match in Fingertip Tennis";
+		string description = "I " + (playerPoints > opponentPoints ? "won" : "lost" ) + " a match in Fingertip Tennis";
 		// Uses the current Global.player2 as the opponent name. "won" needs strictly more points,
 		// so a tie reads "lost".
 		string caption = "I " + (playerPoints > opponentPoints ? "won" : "lost" ) + " against " + Global.player2.name + ". Will you join me?";

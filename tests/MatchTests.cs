@@ -90,6 +90,11 @@ public class MatchTests
 		StartMatch();
 		Player player = Object.FindObjectOfType<Player>();
 		Assert.True(player.Tutorial.activeSelf);
+		// The hint restarts itself every 2 s while the serve waits; its ball still emits 5 a frame.
+		Play.Do("wait 5");
+		int emitted = player.TutorialBall.emitted;
+		Engine.Frame();
+		Assert.Equal(5, player.TutorialBall.emitted - emitted);
 		Play.Do("swipe 64 300");
 		Assert.False(player.Tutorial.activeSelf);
 		Assert.InRange(int.Parse(GameObject.Find("Tennis_Speedtracker").GetComponentInChildren<TextMesh>().text), 100, 200);
@@ -210,9 +215,14 @@ public class MatchTests
 		for (int i = 0; i < 16; i++) s.stay();
 		Assert.Equal("IN", Gui.state.text);
 		Assert.Equal("15-40", Score());
+		// A good serve that comes to rest in the box without bouncing again is judged too.
+		s.serve(P1, true);
+		s.bounce(CourtArea.OpponentServiceRight);
+		for (int i = 0; i < 16; i++) s.stay();
+		Assert.Equal("30-40", Score());
 		s.serve(P1, true);
 		for (int i = 0; i < 50; i++) s.stay();
-		Assert.Equal("15-40", Score());
+		Assert.Equal("30-40", Score());
 	}
 
 	[Fact]
@@ -251,9 +261,14 @@ public class MatchTests
 	public void PerfectMatchIsReportedAsProfessional()
 	{
 		StartMatch();
-		AddPoints(P1, 8);
+		AddPoints(P1, 7);
+		Referee.takeAction(RefereeAction.Out, P2, false);
 		Assert.True(Play.Reported(DGScores.LOGRO_THE_PROFESSIONAL));
 		Assert.Equal(2, Engine.Reports.FindAll(r => r.Contains(DGScores.LOGRO_THE_PERFECTIONIST)).Count);
+		// No serve follows the match point: the ball stays locked and the round is recorded once.
+		Engine.Run(90);
+		Assert.True(Ball._locked);
+		Assert.Equal(2, Global.tournament.currentRound);
 	}
 
 	[Fact]

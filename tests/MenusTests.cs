@@ -128,6 +128,12 @@ public class MenusTests
 		Assert.True(Play.Reported("Open URL: https://play.google.com/store/apps/details?id=com.briretec.fingertip"));
 		Assert.False(popup.enabled);
 		Assert.True(Players.canvas.GetComponent<GraphicRaycaster>().enabled);
+		// The full version shakes a locked element instead, and it settles back level.
+		Players.ShakeObject(Players.transform);
+		Engine.Frame();
+		Assert.NotEqual(0f, Players.transform.eulerAngles.z);
+		Engine.Run(1f);
+		Assert.Equal(0f, Players.transform.eulerAngles.z);
 		Play.Do("call onBack");
 		Assert.Equal("menu_selectlocation", Application.loadedLevelName);
 	}
