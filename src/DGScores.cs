@@ -41,7 +41,7 @@ public class DGScores {
 		Debug.Log ("OnUserLoggedInRanking() -> LOGIN GOOGLE PlAY GAMES SERVICES");
 		loggedIn = true;
 		// The handler removes itself so that a later login does not open the leaderboards again.
-		GoogleGPGSAgent.OnUserLoggedIn -= (GoogleGPGSAgent.OnUserLoggedIn_Delegate)OnUserLoggedInRanking;
+		GoogleGPGSAgent.OnUserLoggedIn -= OnUserLoggedInRanking;
 		
 		GoogleGPGS.Instance ().ShowAllLeaderboards ();
 	}
@@ -51,7 +51,7 @@ public class DGScores {
 		Debug.Log ("OnUserLoggedInRanking() -> LOGIN GOOGLE PlAY GAMES SERVICES");
 		loggedIn = true;
 		// Removes itself on the same pattern, so each request opens the achievements screen once.
-		GoogleGPGSAgent.OnUserLoggedIn -= (GoogleGPGSAgent.OnUserLoggedIn_Delegate)OnUserLoggedInAchievements;
+		GoogleGPGSAgent.OnUserLoggedIn -= OnUserLoggedInAchievements;
 		
 		GoogleGPGS.Instance ().ShowAchievements ();
 	}

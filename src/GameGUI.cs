@@ -104,20 +104,20 @@ public class GameGUI : View {
 		text = photo_player.rectTransform.GetComponentInChildren<Text>();
 		text.text = Global.player1.name;
 		img = photo_player.rectTransform.FindChild("Photo").GetComponent<Image>();
-		img.sprite = (Sprite)Resources.Load<Sprite>("GUI/players/"+Global.player1.alias);
+		img.sprite = Resources.Load<Sprite>("GUI/players/"+Global.player1.alias);
 		
 		text = photo_opponent.GetComponentInChildren<Text>();
 		text.text = Global.player2.name;
 		img = photo_opponent.rectTransform.FindChild("Photo").GetComponent<Image>();
-		img.sprite = (Sprite)Resources.Load<Sprite>("GUI/players/"+Global.player2.alias);
+		img.sprite = Resources.Load<Sprite>("GUI/players/"+Global.player2.alias);
 		
 		text = big_photo_player.GetComponentInChildren<Text>();
 		text.text = Global.player1.name;
-		big_photo_player.sprite = (Sprite)Resources.Load<Sprite>("GUI/players/"+Global.player1.alias);
+		big_photo_player.sprite = Resources.Load<Sprite>("GUI/players/"+Global.player1.alias);
 		
 		text = big_photo_opponent.GetComponentInChildren<Text>();
 		text.text = Global.player2.name;
-		big_photo_opponent.sprite = (Sprite)Resources.Load<Sprite>("GUI/players/"+Global.player2.alias);
+		big_photo_opponent.sprite = Resources.Load<Sprite>("GUI/players/"+Global.player2.alias);
 		
 		state.gameObject.SetActive(false);
 		
@@ -126,7 +126,7 @@ public class GameGUI : View {
 		// Both pause buttons start off-screen at y = 640. toggleMenuPause slides them to 213 and
 		// 130.
 		continueButton.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 640f);
-		exit.gameObject.transform.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 640f);
+		exit.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 640f);
 	}
 	
 	private void ShowIntersticial(){
@@ -336,7 +336,7 @@ public class GameGUI : View {
 			iTween.ValueTo(gameObject,iTween.Hash("from",continueButton.GetComponent<RectTransform>().anchoredPosition.y,"to", _continueButtonPosition.y,"time",0.6f,"easetype",iTween.EaseType.easeOutBack,"onupdate","changeContinueButtonY","ignoretimescale",true));
 			iTween.ValueTo(gameObject,iTween.Hash("from",exit.GetComponent<RectTransform>().anchoredPosition.y,"to", _exitButtonPosition.y,"time",0.6f,"easetype",iTween.EaseType.easeOutBack,"onupdate","changeExitButtonY","ignoretimescale",true));
 			
-			fingerTrail.GetComponent<TrailRenderer>().enabled = false;
+			fingerTrail.enabled = false;
 			
 			isPaused = true;
 		}else{
@@ -363,7 +363,7 @@ public class GameGUI : View {
 	private void hideMenuPause(){
 		continueButton.gameObject.SetActive(false);
 		exit.gameObject.SetActive(false);
-		fingerTrail.GetComponent<TrailRenderer>().enabled = true;
+		fingerTrail.enabled = true;
 	}
 	
 	public void onExit(){
@@ -425,9 +425,9 @@ public class GameGUI : View {
 		for (int i=0; i<ledPoints.Length; i++) {
 			// The first a_sets LEDs are lit. For example, 2 sets with 3 LEDs lights the first two.
 			if( a_sets > i ){
-				ledPoints[i].sprite = (Sprite)Resources.Load<Sprite>( "GUI/led_on" );
+				ledPoints[i].sprite = Resources.Load<Sprite>( "GUI/led_on" );
 			}else{
-				ledPoints[i].sprite = (Sprite)Resources.Load<Sprite>( "GUI/led_off" );
+				ledPoints[i].sprite = Resources.Load<Sprite>( "GUI/led_off" );
 			}
 		}
 	}

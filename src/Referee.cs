@@ -60,7 +60,7 @@ public class Referee : MonoBehaviour
 		speedTracker = GameObject.Find("Tennis_Speedtracker");
 		audience = GameObject.Find ("Audience").GetComponent<Audience>();
 		scenario = GameObject.Find ("Field").GetComponent<Escenario>();
-		audience.GetComponent<Audience>().ball = ball;
+		audience.ball = ball;
 	}
 	
 	/// <summary>
@@ -149,9 +149,9 @@ public class Referee : MonoBehaviour
 
 		if(a_player == Global.player1)
 		{
-			player1Score = (Score)((int)player1Score + 1);
+			player1Score = player1Score + 1;
 		} else {         
-			player2Score = (Score)((int)player2Score + 1);
+			player2Score = player2Score + 1;
 		}
 		
 		processScoreState();
@@ -383,7 +383,7 @@ public class Referee : MonoBehaviour
 		if (audience != null)
 		{
 			// Ejecutamos Applause en el controlador de audience
-			audience.GetComponent<Audience>().Applause();
+			audience.Applause();
 		}
 	}
 	
