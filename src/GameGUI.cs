@@ -82,7 +82,6 @@ public class GameGUI : View {
 		base.Awake();
 		
 		initGUI();
-		GameObject cameraObject = GameObject.Find("Main Camera");
 		
 		Global.analytics.LogScreen("Game_Level_"+ Global.tournament.currentRound);
 	}

@@ -60,8 +60,7 @@ public class Participant {
 
 	public int fame {
 		get {
-			int val = famousIndex;
-			return val;
+			return famousIndex;
 		}
 	}
 

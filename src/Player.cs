@@ -348,10 +348,6 @@ public class Player : MonoBehaviour {
 	}
 	
 	private Vector3 calculateDesiredVelocity(Vector3 pos, float parabolaSpeed, float parabolaAngle, Quaternion rot, Vector3 hint, Rect target) {
-		Vector3 netPosition = net.bounds.center;
-		netPosition.y += net.bounds.extents.y;
-		Vector3 r = Vector3.zero;
-		
 		if (hint.z < 0.0f) {
 			return hint;
 		} else {

@@ -101,38 +101,31 @@ public class TournamentView : View
     IEnumerator animateFingers()
     {
         yield return new WaitForSeconds(1);
-        Animation anim = player;
         yield return new WaitForSeconds(5);
         float crossFade = 0.3f;
-        anim.CrossFade("pegar jump");
+        player.CrossFade("pegar jump");
         // Each queued clip blends in over crossFade seconds after the previous one ends.
-        anim.CrossFadeQueued("pegar jump", crossFade);
-        anim.CrossFadeQueued("pegar jump", crossFade);
-        anim.CrossFadeQueued("pegar jump", crossFade);
-        anim.CrossFadeQueued("hit_left", crossFade);
-        anim.CrossFadeQueued("hit_right", crossFade);
-        anim.CrossFadeQueued("lose", crossFade);
-        anim.CrossFadeQueued("pegar jump", crossFade);
-        anim.CrossFadeQueued("idle", crossFade);
+        player.CrossFadeQueued("pegar jump", crossFade);
+        player.CrossFadeQueued("pegar jump", crossFade);
+        player.CrossFadeQueued("pegar jump", crossFade);
+        player.CrossFadeQueued("hit_left", crossFade);
+        player.CrossFadeQueued("hit_right", crossFade);
+        player.CrossFadeQueued("lose", crossFade);
+        player.CrossFadeQueued("pegar jump", crossFade);
+        player.CrossFadeQueued("idle", crossFade);
         yield return new WaitForSeconds(.3f);
-        Animation animOpp = opponent;
-        animOpp.CrossFade("pegar jump");
-        animOpp.CrossFadeQueued("pegar jump", crossFade);
-        animOpp.CrossFadeQueued("pegar jump", crossFade);
-        animOpp.CrossFadeQueued("hit_right", crossFade);
-        animOpp.CrossFadeQueued("pegar jump", crossFade);
-        animOpp.CrossFadeQueued("pegar jump", crossFade);
-        animOpp.CrossFadeQueued("idle", crossFade);
+        opponent.CrossFade("pegar jump");
+        opponent.CrossFadeQueued("pegar jump", crossFade);
+        opponent.CrossFadeQueued("pegar jump", crossFade);
+        opponent.CrossFadeQueued("hit_right", crossFade);
+        opponent.CrossFadeQueued("pegar jump", crossFade);
+        opponent.CrossFadeQueued("pegar jump", crossFade);
+        opponent.CrossFadeQueued("idle", crossFade);
     }
 
     void showBeginning()
     {
-       // Photos are created for their side effect; the array and the position below are not used
-       // further.
-       GameObject[] images = createParticipantPhotos();
-
-        Transform portraits = opponent.transform.parent;
-        Vector3 lastOpponentPosition = portraits.position;
+        createParticipantPhotos();
 
         this.GetComponent<Animator>().enabled = true;
 

@@ -72,10 +72,7 @@ public class ZennoZa : UnityEngine.Object
         if (FB.IsLoggedIn)
         {
             nextMensaje = string.Empty;
-            // The link, not FeedPicture, goes in this argument slot.
-            string picture = FeedLink;
-            string actionLink = FeedActionLink;
-            FB.Feed(string.Empty, picture, FeedLinkName, FeedLinkCaption, mensaje, imageUrl, string.Empty, FeedActionName, actionLink, string.Empty, null, Callback);
+            FB.Feed(string.Empty, FeedLink, FeedLinkName, FeedLinkCaption, mensaje, imageUrl, string.Empty, FeedActionName, FeedActionLink, string.Empty, null, Callback);
         }
         else
         {
@@ -89,9 +86,7 @@ public class ZennoZa : UnityEngine.Object
         if (FB.IsLoggedIn)
         {
             nextMensaje = string.Empty;
-            string picture = FeedLink;
-            string actionLink = FeedActionLink;
-            FB.Feed(string.Empty, picture, FeedLinkName, FeedLinkCaption, mensaje, FeedPicture, string.Empty, FeedActionName, actionLink, string.Empty, null, Callback);
+            FB.Feed(string.Empty, FeedLink, FeedLinkName, FeedLinkCaption, mensaje, FeedPicture, string.Empty, FeedActionName, FeedActionLink, string.Empty, null, Callback);
         }
         else
         {
