@@ -35,7 +35,7 @@ public class GameGUI : View {
 	private bool isPaused;
 
 	#region Initialization
-	private static bool isShowingAdd = false;
+	private static bool isShowingAd = false;
 	protected override void  Awake(){
 		
 		// The field scene loads additively. Escenario.goinstance stays null until that scene's
@@ -129,7 +129,7 @@ public class GameGUI : View {
 	}
 	
 	private void ShowIntersticial(){
-		isShowingAdd = true;
+		isShowingAd = true;
 		// Time stops while the ad shows. The callback restores it only if the pause menu is not
 		// open.
 		Time.timeScale = 0f;
@@ -140,7 +140,7 @@ public class GameGUI : View {
 				Time.timeScale = 1f;				
 			}
 
-			isShowingAdd = false;
+			isShowingAd = false;
 			Debug.Log("AD CALLBACK" + result.ToString());
 			initAll();
 		};
@@ -161,7 +161,7 @@ public class GameGUI : View {
 		if(Camera.main != null){
 			Debug.Log ("ENABLE TOUCH");
 			// Touches stay off while an ad is showing or before the game has started.
-			if(isShowingAdd) return;
+			if(isShowingAd) return;
 			if(!CameraEvents.isGameStarted)return;
 
 			Camera.main.GetComponent<PhysicsRaycaster>().enabled = true;

@@ -139,7 +139,7 @@ public class LevelView : SelectView {
     }
     public void changeLoaderAlpha(float value){
         Debug.Log ("changeLoaderAlpha -> "+value);
-        CanvasGroup p = Loader.GetComponent<CanvasGroup> ();
+        CanvasGroup cg = Loader.GetComponent<CanvasGroup> ();
         // At alpha 0 the Loader is deactivated, not just left transparent.
         if (value > 0f)
         {
@@ -151,7 +151,7 @@ public class LevelView : SelectView {
             Loader.SetActive(false);
         }
 
-        p.alpha = value;
+        cg.alpha = value;
     }
 
 	void Update(){

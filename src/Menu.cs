@@ -83,7 +83,7 @@ public class Menu : View {
     public void changeLoaderAlpha(float value)
     {
         Debug.Log("changeLoaderAlpha -> " + value);
-        CanvasGroup p = Loader.GetComponent<CanvasGroup>();
+        CanvasGroup cg = Loader.GetComponent<CanvasGroup>();
         if (value > 0f)
         {
             Loader.SetActive(true);
@@ -94,7 +94,7 @@ public class Menu : View {
             Loader.SetActive(false);
         }
 
-        p.alpha = value;
+        cg.alpha = value;
     }
     #endregion
 

@@ -51,7 +51,7 @@ public class Opponent : MonoBehaviour {
 		Participant me = Global.player2;
 		Rigidbody body = ball.GetComponent<Rigidbody>();
 		Vector3 pos = ball.transform.position;
-		if (_myTurn && !ball._locked && !body.isKinematic && pos.z < 0) {
+		if (_myTurn && !ball._locked && !body.isKinematic && pos.z < Ball.netZ) {
 			Vector3 v = body.velocity;
 			Vector3 run = new Vector3(v.x, 0, v.z);
 			// It runs to where the ball will top its bounce: about 0.4 s past the landing point.

@@ -49,7 +49,7 @@ public class Participant {
 	/// Sum of the four stats plus a random value in 0..1, so equal stats still give different
 	/// results.
 	/// </summary>
-	public float changeToWin() {
+	public float chanceToWin() {
 		return speed + acc + risk + force + Random.value;
 	}
 

@@ -200,8 +200,8 @@ public class Player : MonoBehaviour {
 
 				// Shown value is 20 times the speed magnitude; a speed of 5 shows 100.
 				string sm = (speedMagnitude*20.0f).ToString("#");
-				TextMesh i = speedTracker.GetComponentInChildren<TextMesh>();
-				i.text = sm;
+				TextMesh speedText = speedTracker.GetComponentInChildren<TextMesh>();
+				speedText.text = sm;
 			}
 
 			// Cleared before ball.playerHit so a later release event does nothing more.
@@ -225,7 +225,7 @@ public class Player : MonoBehaviour {
 		bool isTopSpin = false;
 
 		// get the desired velocity by pixel movement
-		Vector3 debugSpeed = Vector3.zero;
+		Vector3 shotVelocity = Vector3.zero;
 		
 		float parabolaSpeed;
 		float parabolaAngle;
@@ -285,15 +285,15 @@ public class Player : MonoBehaviour {
 		
 		float timeDelta = Time.time - initialTime;
 		
-		Vector2 debugSpeed2D = Vector2.zero;
-		debugSpeed2D.x = (parabolaSpeed * Mathf.Cos ( parabolaAngle ));
+		Vector2 shotVelocity2D = Vector2.zero;
+		shotVelocity2D.x = (parabolaSpeed * Mathf.Cos ( parabolaAngle ));
 		// Subtracts gravity over the time the swipe took, so a slower swipe gives a lower vertical
 		// speed.
-		debugSpeed2D.y = (parabolaSpeed * Mathf.Sin ( parabolaAngle )) + (Physics.gravity.y * timeDelta);
+		shotVelocity2D.y = (parabolaSpeed * Mathf.Sin ( parabolaAngle )) + (Physics.gravity.y * timeDelta);
 
-		debugSpeed.y = debugSpeed2D.y;
+		shotVelocity.y = shotVelocity2D.y;
 		// The shot plane maps forward to world z and up to world y before the yaw rotation.
-		debugSpeed.z = debugSpeed2D.x;
+		shotVelocity.z = shotVelocity2D.x;
 		
 		float rotationAngle = Vector2.Angle (movement,Vector2.up)*Mathf.Sign(movement.x);
 		
@@ -341,8 +341,8 @@ public class Player : MonoBehaviour {
 		}
 
 		Quaternion rotation = Quaternion.AngleAxis(rotationAngle, Vector3.up);
-		debugSpeed = rotation*debugSpeed;
-		Vector3 velocity = calculateDesiredVelocity(this.ball.transform.position, parabolaSpeed, parabolaAngle, rotation, debugSpeed, target);
+		shotVelocity = rotation*shotVelocity;
+		Vector3 velocity = calculateDesiredVelocity(this.ball.transform.position, parabolaSpeed, parabolaAngle, rotation, shotVelocity, target);
 		
 		return velocity;
 	}

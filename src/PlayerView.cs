@@ -11,7 +11,7 @@ public class PlayerView : SelectView
 	private int player;													// Id del participante motrado por la vista
 	private int dir;													// direccion de la animacion
 	private Vector3 initialPosition;									// posición inicial de la animación del dedo
-	private bool alreadyPressed = false;								// indica si el iario ya a accionado un comando
+	private bool alreadyPressed = false;								// indica si el usuario ya ha accionado un comando
 	public GameObject Loader;
 
 	// Use this for initialization
@@ -111,13 +111,13 @@ public class PlayerView : SelectView
 			DataStore.setSavedTournament(Global.tournament);
 			DataStore.markAsPlayed( player );
 			
-			bool __hasPlayedWithEverybody = true;
+			bool hasPlayedWithEverybody = true;
 			for (int i=0; i<Global.participants.Count; ++i)
 			{
 				if (!DataStore.hasPlayedWith(i))
-					__hasPlayedWithEverybody = false;
+					hasPlayedWithEverybody = false;
 			}
-			if (__hasPlayedWithEverybody)
+			if (hasPlayedWithEverybody)
 				SocialUtil.reportChameleon();
 			
 			alreadyPressed = true;

@@ -166,7 +166,7 @@ public class Referee : MonoBehaviour
 		} else {
 			if (player2SetPoints < 2)
 			{
-				Invoke ("oppenentWinScene", 1);
+				Invoke ("opponentWinScene", 1);
 			}
 		}
 		updateScoreSign();
@@ -214,7 +214,7 @@ public class Referee : MonoBehaviour
         }
 	}
 	
-	private void oppenentWinScene()
+	private void opponentWinScene()
 	{
 		cam.GetComponent<CameraEvents>().lookOpponent(2f);
 		opponent.GetComponent<Opponent>().win();

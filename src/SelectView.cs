@@ -32,18 +32,18 @@ public class SelectView : View
 	
 	private IEnumerator UpdateShake(Transform tr)
 	{
-		float _shakeButtonTtl = 0.5f;
-		float _shakeButtonA = 0.0f;
+		float shakeButtonTtl = 0.5f;
+		float shakeButtonA = 0.0f;
 		
-		while(_shakeButtonTtl > 0)
+		while(shakeButtonTtl > 0)
 		{
 			Vector3 currentEulerAngles = tr.eulerAngles;
 			
-			_shakeButtonTtl -= Time.deltaTime;
-			if(_shakeButtonTtl > 0)
+			shakeButtonTtl -= Time.deltaTime;
+			if(shakeButtonTtl > 0)
 			{
-				_shakeButtonA += 0.5f;
-				currentEulerAngles.z = Mathf.Cos(_shakeButtonA) * 2.0f; 
+				shakeButtonA += 0.5f;
+				currentEulerAngles.z = Mathf.Cos(shakeButtonA) * 2.0f; 
 			}
 			else
 			{
