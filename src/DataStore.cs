@@ -194,9 +194,7 @@ public class DataStore{
 	public static void setSavedTournament(Tournament trn){
 		// The round trip through JSON stores a rebuilt copy rather than the caller's object. That
 		// copy uses the current savedLevel, so call setSavedLevel first.
-		JSONObject js = ToTournament(trn);
-		Tournament t = FromTournament(js);
-		savedTournament = t;
+		savedTournament = FromTournament(ToTournament(trn));
 	}
 	
 	public static void setSavedPlayer(int plyr){

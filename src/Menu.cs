@@ -157,8 +157,7 @@ public class Menu : View {
 	private void updateAudioSettings(){
 		AudioListener.volume = DataStore.isMuted () ? 0f : 1f;
 		Image button_options_image = button_options.GetComponentInChildren<Image> ();
-		Sprite s = Resources.Load<Sprite>(DataStore.isMuted () ? "GUI/boton_sonido_on" : "GUI/boton_sonido_off");
-		button_options_image.sprite = s;
+		button_options_image.sprite = Resources.Load<Sprite>(DataStore.isMuted () ? "GUI/boton_sonido_on" : "GUI/boton_sonido_off");
 	}
 
 	public void showCredits(){
